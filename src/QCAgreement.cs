@@ -1,0 +1,12 @@
+namespace Zalbetia
+{
+	/// <summary>
+	/// Holds no state or behaviour yet.
+	/// </summary>
+	public class QCAgreement
+	{
+		public QCAgreement()
+		{
+		}
+	}
+}
