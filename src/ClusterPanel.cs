@@ -30,6 +30,11 @@ namespace Zalbetia
 		private string fileName = "chart";
 		private bool hasRowCol = true;	
 
+		public ClusterPanel()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Image-only layout with no trees. ClusterSummary, the tree roots and pSize stay unset
 		/// here.

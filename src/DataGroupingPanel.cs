@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ProjectData;
+using DataSetInfo = Zalbetia.ProjectData.DataSetInfo;
 
 namespace Zalbetia
 {
@@ -438,6 +438,11 @@ namespace Zalbetia
 			{
 				return dg;
 			}
+		}
+
+		public void loadDG(DataSetInfo dsi)
+		{
+			loadDG(dsi, null, true, false);
 		}
 
 		public void loadDG(DataSetInfo dsi, DataGrouping toLoad)

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using ProjectData;
-using ProjectParameters;
 
 namespace Zalbetia
 {

@@ -1309,7 +1309,8 @@ namespace Zalbetia
                         string processing = fi.Name.Remove(fi.Name.Length - fi.Extension.Length, fi.Extension.Length);
                         processing = fi.DirectoryName + "/" + processing + "_scoreSummary" + fi.Extension;
 
-                        Summary c = Summary.ScoreSummary(allScores);
+                        InformationSet c = Summary.ScoreSummary(allScores);
+                        c.Save(processing);
                     }
                 }
 
