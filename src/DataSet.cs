@@ -585,17 +585,16 @@ public class DataSet : DataContainer, IDataSet {
 				int rankIteratorFloor = (int) rankIterator;
 				double rankDiff = rankIterator-rankIteratorFloor;
 				double rankStep = 0;
-				// The next element is read only when there is a fractional part, so a whole-number
-				// rank never reads past the last element.
-				if (rankDiff>0) {
+				// The next element is read only when there is a fractional part and it exists, so
+				// too few values give the nearest available value and no values give NaN.
+				if (rankDiff>0 && rankIteratorFloor+1 < nonNulls.Count) {
 					rankStep = ((double) nonNulls[rankIteratorFloor+1])-((double) nonNulls[rankIteratorFloor]);
 				}
-				quartiles.Add(((double) nonNulls[rankIteratorFloor])+rankStep*rankDiff);
+				quartiles.Add(nonNulls.Count == 0 ? double.NaN : ((double) nonNulls[rankIteratorFloor])+rankStep*rankDiff);
 			}
-			// Min and max come from the sorted list, so a column with no counted values has
-			// nothing at index 0 to read.
-			result.SetDataPoint(col, 1, nonNulls[0].ToString());
-			result.SetDataPoint(col, 5, nonNulls[nonNulls.Count-1].ToString());
+			// Min and max come from the sorted list; a column with no counted values gives NaN.
+			result.SetDataPoint(col, 1, (nonNulls.Count == 0 ? double.NaN : nonNulls[0]).ToString());
+			result.SetDataPoint(col, 5, (nonNulls.Count == 0 ? double.NaN : nonNulls[nonNulls.Count-1]).ToString());
 			result.SetDataPoint(col, 2, quartiles[0].ToString());
 			result.SetDataPoint(col, 3, quartiles[1].ToString());
 			result.SetDataPoint(col, 4, quartiles[2].ToString());

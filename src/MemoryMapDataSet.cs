@@ -103,10 +103,10 @@ namespace Zalbetia
 			arr = line.Split(delim);
 			for (i = 2; i < arr.Length; i++) {AddColumn(arr[i]);}
 
-            // Moves past the header by character count to peek at the line terminator bytes; this
-            // assumes one byte per character, so offsets computed here hold only for single-byte
-            // text.
-            fileStream.Seek(line.Length, SeekOrigin.Current);
+            // Moves past the header by character count from the start of the file to peek at the
+            // line terminator bytes; this assumes one byte per character, so offsets computed here
+            // hold only for single-byte text.
+            fileStream.Seek(line.Length, SeekOrigin.Begin);
 			streamReader.DiscardBufferedData();
 			i = fileStream.ReadByte();
 			s = fileStream.ReadByte();
@@ -638,11 +638,11 @@ namespace Zalbetia
 				line = streamReader.ReadLine();
 				tokens = line.Split(delim);
 				values = new ArrayList(NumCols);
-				// Unlike the constructor, "." is not accepted here; double.Parse throws on it.
+				// As in the constructor, "." marks a missing value and is read as NaN.
 				for (int i = 2; i < tokens.Length; i++)
 				{
 					//try to parse it as a double, throw up and die if not a double
-					values.Add(double.Parse(tokens[i]));
+					values.Add(tokens[i] == "." ? double.NaN : double.Parse(tokens[i]));
 				}
         
 

@@ -102,15 +102,15 @@ namespace Zalbetia{
 						sValue val;
 						val.id = grouping.GetGroup( dataset.GetColumnName( c ) );
 						val.val = dataset.GetDataPoint( row, c );
-						// NaN values are skipped, so total counts only valid group 1 and 2
-						// samples. Values in any other group are still sorted but are not counted
-						// in total.
+						// NaN values are skipped, and only group 1 and 2 samples are sorted, so
+						// total counts every sorted value.
 						if( !double.IsNaN( val.val ) ){
-							sort.Add( val );
 							if( val.id == 1 ){
+								sort.Add( val );
 								UP++;
 							}
 							else if( val.id == 2 ){
+								sort.Add( val );
 								DOWN++;
 							}
 						}

@@ -9,13 +9,19 @@ namespace Zalbetia
 	public class ScoreTTest : Score
 	{
 		/// <summary>
-		/// pNumber and famWise are only set here, so the family-wise branch below never runs.
+		/// pNumber permutations of the group labels give prob_pt; famWise adds prob_pt_fdr.
 		/// </summary>
 		private int pNumber = 0;
 		private bool famWise = false;
 		public ScoreTTest() : base()
 		{
 			this.name = "TTest";
+		}
+
+		public ScoreTTest(int pNumber, bool famWise) : this()
+		{
+			this.pNumber = pNumber;
+			this.famWise = famWise;
 		}
 
 		public ScoreTTest(ScoreTTest cloneMe) : base (cloneMe)
@@ -71,12 +77,6 @@ namespace Zalbetia
 				this.AddColumn("prob_t");
 
 				ArrayList grp1 = new ArrayList();
-
-				if(this.famWise)
-				{
-					double[] TValueByRow = new double[dataset.NumRows];
-					double[,] permutation = new double[dataset.NumRows,this.pNumber];
-				}
 				ArrayList dist_grp = new ArrayList();
 				for (int row = 0; row < dataset.NumRows; row++)
 				{
@@ -137,6 +137,10 @@ namespace Zalbetia
 					double pvalue = 2 * Rfunctions.pt(System.Math.Abs(ratio), df, false, false);
 					this.SetDataPoint(row, 1, pvalue);
 				}
+				if(this.pNumber > 0)
+				{
+					Permute(dataset, grouping);
+				}
 			}
 			catch(Exception ex)
 			{
@@ -147,8 +151,119 @@ namespace Zalbetia
 			}
 		}
 		/// <summary>
-		/// Same formula as GenerateScores but works on lists of values; it is not called within
-		/// this class.
+		/// Permutes the group 1 and 2 labels pNumber times. prob_pt is the share of permutations
+		/// whose |t| is at least the row's observed |t|. With famWise, prob_pt_fdr is the mean
+		/// count over permutations of rows with permuted |t| at least the row's |t|, divided by
+		/// the count of rows with observed |t| at least as large, at most 1.
+		/// </summary>
+		private void Permute(IDataSet dataset, DataGrouping grouping)
+		{
+			ArrayList cols = new ArrayList();
+			ArrayList labels = new ArrayList();
+			for (int col = 0; col < dataset.NumCols; col++)
+			{
+				int g = grouping.GetGroup(dataset.GetColumnName(col));
+				if (g == 1 || g == 2)
+				{
+					cols.Add(col);
+					labels.Add(g);
+				}
+			}
+			this.AddColumn("prob_pt");
+			if (this.famWise)
+			{
+				this.AddColumn("prob_pt_fdr");
+			}
+			double[] TValueByRow = new double[dataset.NumRows];
+			for (int row = 0; row < dataset.NumRows; row++)
+			{
+				TValueByRow[row] = Math.Abs(this.GetDataPoint(row, 0));
+			}
+			double[,] permutation = new double[dataset.NumRows, this.famWise ? this.pNumber : 0];
+			int[] exceed = new int[dataset.NumRows];
+			Random random = new Random();
+			for (int p = 0; p < this.pNumber; p++)
+			{
+				// Fisher-Yates shuffle of the labels over the grouped columns.
+				for (int i = labels.Count - 1; i > 0; i--)
+				{
+					int j = random.Next(i + 1);
+					object swap = labels[i];
+					labels[i] = labels[j];
+					labels[j] = swap;
+				}
+				for (int row = 0; row < dataset.NumRows; row++)
+				{
+					ArrayList values1 = new ArrayList();
+					ArrayList values2 = new ArrayList();
+					for (int i = 0; i < cols.Count; i++)
+					{
+						double value = dataset.GetDataPoint(row, (int)cols[i]);
+						if (!Double.IsNaN(value))
+						{
+							((int)labels[i] == 1 ? values1 : values2).Add(value);
+						}
+					}
+					double t = Math.Abs(TValue(values1, values2));
+					if (t >= TValueByRow[row])
+					{
+						exceed[row]++;
+					}
+					if (this.famWise)
+					{
+						permutation[row, p] = t;
+					}
+				}
+			}
+			for (int row = 0; row < dataset.NumRows; row++)
+			{
+				this.SetDataPoint(row, 2, Double.IsNaN(TValueByRow[row]) ? Double.NaN : (double)exceed[row] / this.pNumber);
+			}
+			if (this.famWise)
+			{
+				double[] observed = (double[])TValueByRow.Clone();
+				double[] permuted = new double[permutation.Length];
+				Buffer.BlockCopy(permutation, 0, permuted, 0, permutation.Length * sizeof(double));
+				Array.Sort(observed);
+				Array.Sort(permuted);
+				for (int row = 0; row < dataset.NumRows; row++)
+				{
+					double t = TValueByRow[row];
+					double fdr = Double.NaN;
+					if (!Double.IsNaN(t))
+					{
+						double meanCount = (double)CountAtLeast(permuted, t) / this.pNumber;
+						fdr = Math.Min(1.0, meanCount / CountAtLeast(observed, t));
+					}
+					this.SetDataPoint(row, 3, fdr);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The number of values of the ascending array, NaN sorted first, that are at least t.
+		/// </summary>
+		private static int CountAtLeast(double[] sorted, double t)
+		{
+			int low = 0;
+			int high = sorted.Length;
+			while (low < high)
+			{
+				int mid = (low + high) / 2;
+				if (Double.IsNaN(sorted[mid]) || sorted[mid] < t)
+				{
+					low = mid + 1;
+				}
+				else
+				{
+					high = mid;
+				}
+			}
+			return sorted.Length - low;
+		}
+
+		/// <summary>
+		/// Same formula as GenerateScores but works on lists of values; Permute calls it.
 		/// </summary>
 		private double TValue(ArrayList grpValue1, ArrayList grpValue2)
 		{

@@ -125,6 +125,7 @@ namespace Zalbetia
         {
             InitializeComponent();
             MoreInitialization();
+            mainTree.Tag = projData;
             LoadState( stateFile );
         }
 
@@ -1165,15 +1166,18 @@ namespace Zalbetia
                         }
 
 
+                        int numPerms = 0;
+                        bool famWise = false;
                         int indexTemp = resultsToProcess.IndexOf("TTest");
                         if (indexTemp + 1 < resultsToProcess.Count && ((string)resultsToProcess[indexTemp + 1]).StartsWith("PTTest-"))
                         {
-                            int numPerms = int.Parse(((string)resultsToProcess[indexTemp + 1]).Substring(7));
+                            numPerms = int.Parse(((string)resultsToProcess[indexTemp + 1]).Substring(7));
                             resultsToProcess.RemoveAt(indexTemp + 1);
 
-                            if (indexTemp + 2 < resultsToProcess.Count && ((string)resultsToProcess[indexTemp + 2]).Equals("FDR"))
+                            if (indexTemp + 1 < resultsToProcess.Count && ((string)resultsToProcess[indexTemp + 1]).Equals("FDR"))
                             {
-                                resultsToProcess.RemoveAt(indexTemp + 2);
+                                resultsToProcess.RemoveAt(indexTemp + 1);
+                                famWise = true;
                             }
                         }
 
@@ -1202,7 +1206,7 @@ namespace Zalbetia
                                     curResults = new ScoreWilcoxon();
                                     break;
                                 case "TTest": which = logData;
-                                    curResults = new ScoreTTest();
+                                    curResults = new ScoreTTest(numPerms, famWise);
                                     break;
                                 case "WGA": which = logData;
                                     curResults = new ScoreWga();
@@ -2395,8 +2399,15 @@ namespace Zalbetia
 
             if (scNode != null)
             {
-                TreeViewEventArgs tvea = new TreeViewEventArgs(scNode);
-                mainTree_AfterSelect(sender, tvea);
+                if (mainTree.SelectedNode != scNode)
+                {
+                    mainTree.SelectedNode = scNode;
+                }
+                else
+                {
+                    TreeViewEventArgs tvea = new TreeViewEventArgs(scNode);
+                    mainTree_AfterSelect(sender, tvea);
+                }
             }
         }
 
@@ -2549,6 +2560,8 @@ namespace Zalbetia
                 {
                     case "DataSetInfo":
                         menuItemRemoveDataSet.Enabled = true;
+                        menuItemBasicStats.Enabled = true;
+                        menuItemQC.Enabled = true;
                         menuItemView.Enabled = true;
                         menuItemClusterView.Enabled = true;
                         menuItemAddDataGroupings.Enabled = true;

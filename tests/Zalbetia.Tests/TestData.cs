@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using Xunit;
+
+// Windows Forms under Mono keeps one UI thread; test classes must not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Zalbetia.Tests
 {

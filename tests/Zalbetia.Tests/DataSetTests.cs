@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Zalbetia.Tests
+{
+	public class DataSetTests
+	{
+		private static readonly string[] lines = {
+			"name\tid\tA\tB\tC\tD", "a\t1\t1\t0\t3\t0", "b\t2\t2\t.\t5\t0", "c\t3\t4\t7\t9\t0", "d\t4\t8\t0\t1\t6" };
+
+		[Fact]
+		public void AddDataSetReadsLfFilesFirstAsMemoryMap()
+		{
+			string path = TestData.Write("d.txt", lines);
+			IDataSet mm = formWFCCM.CreateIDataSet(path, formWFCCM.DataSetImplementation.MemoryMap);
+			Assert.Equal(4, mm.NumRows);
+			Assert.Equal("a", mm.GetRowName(0));
+			Assert.Equal("d", mm.GetRowName(3));
+			Assert.Equal(6, mm.GetDataPoint(3, 3));
+			Assert.True(double.IsNaN(mm.GetDataPoint(1, 1)));
+
+			string csv = TestData.Write("d.csv", Array.ConvertAll(lines, l => l.Replace('\t', ',')));
+			IDataSet ds = formWFCCM.CreateIDataSet(csv, formWFCCM.DataSetImplementation.DataSet);
+			Assert.Equal(9, ds.GetDataPoint(2, 2));
+		}
+
+		[Fact]
+		public void RowWithWrongNumberOfValuesIsRefused()
+		{
+			string path = TestData.Write("d.txt", lines[0], lines[1], "b\t2\t2\t3");
+			Assert.ThrowsAny<Exception>(() => formWFCCM.CreateIDataSet(path, formWFCCM.DataSetImplementation.DataSet));
+		}
+
+		[Fact]
+		public void BasicStatsWithoutZerosSurviveSparseColumns()
+		{
+			DataSet ds = new DataSet(TestData.Write("d.txt", lines));
+			InformationSet stats = ds.GenerateBasicStats(false);
+			// Column B counts 7 alone, column D only 6, and with 0s left out nothing is missing.
+			Assert.Equal("7", stats.GetDataPoint(1, 1));
+			Assert.Equal("7", stats.GetDataPoint(1, 4));
+			Assert.Equal("6", stats.GetDataPoint(3, 5));
+			Assert.Equal("3", stats.GetDataPoint(3, 9));
+			// Column A: 1 2 4 8 gives q1 1.25, median 3, q3 7.
+			Assert.Equal(new string[] { "1", "1.25", "3", "7", "8", "3.75" },
+				new string[] { stats.GetDataPoint(0, 1), stats.GetDataPoint(0, 2), stats.GetDataPoint(0, 3), stats.GetDataPoint(0, 4), stats.GetDataPoint(0, 5), stats.GetDataPoint(0, 6) });
+
+			DataSet zeros = new DataSet(TestData.Write("z.txt", "name\tid\tZ", "a\t1\t0", "b\t2\t0"));
+			InformationSet none = zeros.GenerateBasicStats(false);
+			Assert.Equal("NaN", none.GetDataPoint(0, 1));
+			Assert.Equal("NaN", none.GetDataPoint(0, 3));
+			Assert.Equal("2", none.GetDataPoint(0, 9));
+		}
+
+		[Fact]
+		public void LogWritesTheTransformedFile()
+		{
+			string path = TestData.Write("d.txt", lines);
+			string log = path.Replace("d.txt", "d_log2.txt");
+			formWFCCM.CreateIDataSet(path, formWFCCM.DataSetImplementation.DataSet).Log(log, 2);
+			DataSet logged = new DataSet(log);
+			Assert.Equal(3, logged.GetDataPoint(3, 0), 10);
+			Assert.Equal(1, logged.GetDataPoint(1, 0), 10);
+		}
+
+		[Fact]
+		public void AverageByDescriptorWritesTheMeans()
+		{
+			string path = TestData.Write("d.txt", lines);
+			DataGrouping byType = new DataGrouping();
+			byType.Add("A", "x");
+			byType.Add("B", "y");
+			byType.Add("C", "x");
+			byType.Add("D", "y");
+			string avg = path.Replace("d.txt", "d_average.txt");
+			formWFCCM.CreateIDataSet(path, formWFCCM.DataSetImplementation.DataSet).Average(avg, byType);
+			DataSet averaged = new DataSet(avg);
+			Assert.Equal(2, averaged.NumCols);
+			// Zeros are left out of the mean.
+			Assert.Equal(6.5, averaged.GetDataPoint(2, averaged.GetColIndexFromName("x")));
+			Assert.Equal(7, averaged.GetDataPoint(2, averaged.GetColIndexFromName("y")));
+		}
+
+		[Fact]
+		public void StartingWithAStateFileRestoresTheTree()
+		{
+			string path = TestData.Write("d.txt", lines);
+			ProjectData pd = new ProjectData();
+			pd.WorkingDir = Path.GetDirectoryName(path);
+			ProjectData.DataSetInfo dsi = new ProjectData.DataSetInfo();
+			dsi.DataPath = path;
+			DataGrouping dg = TestData.Grouping("ab", 2, "A", "B", "C", "D");
+			dsi.DataGroupings.Add(dg);
+			ScoreTTest ttest = new ScoreTTest();
+			ttest.GenerateScores(new DataSet(path), dg);
+			Score score = new Score();
+			score.Merge(ttest);
+			score.Name = "ab";
+			dsi.Scores.Add(score);
+			pd.DataSetInfos.Add(dsi);
+			string state = pd.WorkingDir + "/s.ws2";
+			using (Stream stream = File.Create(state))
+				new BinaryFormatter().Serialize(stream, pd);
+
+			using (formWFCCM form = new formWFCCM(state))
+			{
+				TreeView tree = (TreeView)form.Controls.Find("mainTree", true)[0];
+				Assert.IsType<ProjectData>(tree.Tag);
+				TreeNode data = tree.Nodes[0];
+				Assert.Equal("d.txt", data.Text);
+				Assert.Equal("Groups", data.Nodes[0].Text);
+				Assert.Equal("ab", data.Nodes[0].Nodes[0].Text);
+				Assert.Equal("Scores", data.Nodes[0].Nodes[0].Nodes[0].Text);
+				Assert.Equal("Criteria", data.Nodes[1].Text);
+			}
+		}
+
+		[Fact]
+		public void QualityControlWritesAgreementAndCorrelation()
+		{
+			DataSet ds = new DataSet(TestData.Write("d.txt", "name\tid\tA\tB\tC\tD",
+				"a\t1\t1\t2\t1\t8", "b\t2\t2\t4\t2\t6", "c\t3\t3\t6\t3\t4", "d\t4\t4\t8\t0\t2"));
+			string dir = TestData.NewFolder();
+			using (DoubleProgress dp = new DoubleProgress())
+			{
+				IntPtr handle = dp.Handle;
+				DataGrouping gp = new DataGrouping();
+				gp.Add("A", "x", 1);
+				gp.Add("B", "x", 1);
+				gp.Add("C", "y", 2);
+				gp.Add("D", "y", 2);
+				QualityControl.GenerateCorrelation(dp, ds, gp, "inGp", dir);
+				QualityControl.GenerateAgreement(dp, ds, gp, "inGp", dir);
+			}
+			string[] files = Directory.GetFiles(dir);
+			Assert.Contains(files, f => Path.GetFileName(f).StartsWith("agree_"));
+			string summary = File.ReadAllText(Directory.GetFiles(dir, "corr_*summary*")[0]);
+			// A and B correlate exactly; C and D exactly against each other where both are present.
+			Assert.Contains("x\tPearson\t1\t1\t1\t", summary);
+			Assert.Contains("\t-1\t1\t1\t1\t1\tNaN", summary);
+		}
+	}
+}
