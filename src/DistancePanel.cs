@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
 using System.Diagnostics;
+using System.IO;
 
 namespace Zalbetia
 {
@@ -379,7 +380,8 @@ namespace Zalbetia
                 {
                     MessageBox.Show("Tag not set!");
                 }
-                string wkDir = ((ProjectData)tree.Tag).WorkingDir;
+                // The run's files go beside the data set, where the result views read them.
+                string wkDir = new FileInfo(((ProjectData.DataSetInfo)topNode.Tag).DataPath).DirectoryName;
 
                 //keep track of pct2 for each criteria
                 SortedList pct2 = new SortedList();
@@ -695,13 +697,16 @@ namespace Zalbetia
             }
             distProgress.Invoke(new DoubleProgress.dSetInnerTotal(distProgress.setInnerTotal), new object[] { numObjs });
             distProgress.Invoke(new DoubleProgress.dSetMessage(distProgress.setMessage), new object[] { "Creating directories" });
-            // Output directory is the working directory plus manager and group names, for example
+            // Output directory is the data set's folder plus manager and group names, for example
             // "wd/CM1_G1" or "wd/CM1_G1_T1" with a testing group.
             dir += "/" + cm.Name + "_" + dg.Name;
             if (tds != null)
             {
                 dir += "_" + tdg.Name;
+                Directory.CreateDirectory(dir + "/test");
             }
+            Directory.CreateDirectory(dir + "/train");
+            Directory.CreateDirectory(dir + "/filtScores");
 
             //mark ranges first!
             if (!(cm.UserPreFilter == null || cm.UserPreFilter == ""))
@@ -712,7 +717,7 @@ namespace Zalbetia
                 if (filters.Contains("pctgrp1") || filters.Contains("pctgrp2") || filters.Contains("pctAll"))
                 {
                     distProgress.Invoke(new DoubleProgress.dSetMessage(distProgress.setMessage), new object[] { "Generating percentages" });
-                    scr.Merge(newdata.GeneratePercentage(dg));
+                    scr.Merge(ds.GeneratePercentage(dg));
                 }
                 distProgress.Invoke(new DoubleProgress.dSetMessage(distProgress.setMessage), new object[] { "Running user prefilter" });
                 try
@@ -781,6 +786,19 @@ namespace Zalbetia
             }
 				
 
+            // The data the criteria steps filter, saved for Generate Clustering.
+            DataSet filteredData = newdata;
+            if (filteredData == null)
+            {
+                ArrayList allIds = new ArrayList();
+                for (int row = 0; row < ds.NumRows; row++)
+                {
+                    allIds.Add(ds.GetRowId(row));
+                }
+                filteredData = ds.Filter(allIds);
+            }
+            filteredData.Save(dir + "/data_filtered.txt");
+
             distProgress.Invoke(new DoubleProgress.dSetMessage(distProgress.setMessage), new object[] { "Generating Distance" });
             int i = 0;
 			for (int p = 1; p <= numObjs; p++)
@@ -844,6 +862,12 @@ namespace Zalbetia
                 // together after the loop.
                 dRep = Distance.DoDistance(currds, dg, fscore, currtds, tdg, cm.DistancePermNum);
                 reports.Add(dRep);
+                DistanceReport.WriteOutput(dRep, true, dir + "/train/" + p + "_train.txt");
+                if (tds != null)
+                {
+                    DistanceReport.WriteOutput(dRep, false, dir + "/test/" + p + "_test.txt");
+                }
+                fscore.Save(dir + "/filtScores/" + p.ToString().PadLeft(numObjs.ToString().Length, '0') + "_filtScore.txt", "\t");
                 //progress
                 distProgress.Invoke(new DoubleProgress.dSetInner(distProgress.setInner), new object[] { ++i });
                 // The break button is checked after each step, so a stopped run still summarizes
@@ -857,6 +881,11 @@ namespace Zalbetia
             //FINISHED generating Distance results in memory
             //next: summarizing..
 
+            DistanceReport.WriteMissedColumn(reports, dir + "/missedColumns_" + dg.Name + ".txt", false);
+            if (tdg != null)
+            {
+                DistanceReport.WriteMissedColumn(reports, dir + "/missedColumns_test_" + tdg.Name + ".txt", true);
+            }
             SummaryPercentages percents = DistanceReport.CreateSummaryPctgs(reports);
             percents.trainGrp = dg;
             // Each training group must have at least one descriptor in groups 1 and 2, since index
@@ -966,12 +995,14 @@ namespace Zalbetia
             // The node is added through Invoke on the tree's parent control so the tree is changed
             // on the UI thread; the new node hangs under the node that was selected when the run
             // began.
-            newNode = (TreeNode)((Control)tree).Parent.Invoke(new formWFCCM.AddToNode(((formWFCCM)ParentForm).AddNode), new object[] { distanceNode, cm.Name + "_" + dg.Name });
+            newNode = (TreeNode)((Control)tree).Parent.Invoke(new formWFCCM.AddToNode(((formWFCCM)ParentForm).AddNode), new object[] { distanceNode, percents.Name });
             newNode.Tag = percents;
 
-            distanceNode.Expand();
+            // This runs on the progress dialog's worker thread, so the tree is changed through
+            // Invoke on the UI thread.
+            ((Control)tree).Parent.Invoke(new MethodInvoker(distanceNode.Expand));
             ((ProjectData.DataSetInfo)topNode.Tag).SumPcts.Add(percents);
-            tree.SelectedNode = newNode;
+            ((Control)tree).Parent.Invoke(new MethodInvoker(delegate { tree.SelectedNode = newNode; }));
 			return retVal;
         }
         #endregion Private Supporting Methods

@@ -150,10 +150,47 @@ namespace Zalbetia {
       setTotalYvalues(msv.runs.GetKeyList().Count);
       setTotalXvalues(msv.colNames.Count);
       this.chartPts = new RectangleF[msv.colNames.Count];
+      // Column i stands at x = i, where evtClick finds it, as high as the runs that missed it.
+      for (int i = 0; i < msv.colNames.Count; i++)
+      {
+        int missed = ((ArrayList)msv.columns[msv.colNames[i]]).Count;
+        PointF top = chartPoint(i, missed);
+        chartPts[i] = new RectangleF(top.X - 0.4F * xunit, top.Y, 0.8F * xunit, missed * yunit);
+      }
       this.runSelector.Location = new Point((int)((this.Width * (1.00F - rightOffset)) * 1.05F)
         , (int)(this.Height * topOffset));
       this.runSelector.Size = new System.Drawing.Size((int)((this.Width * rightOffset) * 0.8F)
         , (int)((1.0F - topOffset - bottomOffset) * this.Height));
+    }
+
+    /// <summary>
+    /// Draws the bars over the axes. The share of a bar missed in the runs highlighted in the
+    /// run list is drawn darker.
+    /// </summary>
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      base.OnPaint(e);
+      if (chartPts == null) return;
+      Graphics g = e.Graphics;
+      // Half of the first bar would stand left of the y axis, so bars are kept to the plot area.
+      g.SetClip(new RectangleF(leftOffset * width, topOffset * height, (1 - leftOffset - rightOffset) * width, (1 - topOffset - bottomOffset) * height));
+      for (int i = 0; i < chartPts.Length; i++)
+      {
+        g.FillRectangle(Brushes.LightSteelBlue, chartPts[i]);
+        int highlighted = 0;
+        foreach (int run in (ArrayList)msv.columns[msv.colNames[i]])
+        {
+          if (msv.highlightRuns.Contains(run)) highlighted++;
+        }
+        if (highlighted > 0)
+        {
+          PointF top = chartPoint(i, highlighted);
+          g.FillRectangle(Brushes.DarkOrange, chartPts[i].X, top.Y, chartPts[i].Width, highlighted * yunit);
+        }
+        g.DrawRectangle(Pens.SteelBlue, chartPts[i].X, chartPts[i].Y, chartPts[i].Width, chartPts[i].Height);
+      }
+      g.ResetClip();
+      RedrawAxes(e);
     }
 
     private void evtSizeChange(object sender, EventArgs e)

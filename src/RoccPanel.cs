@@ -54,6 +54,8 @@ namespace Zalbetia
 				coordList.Add(xyPoint);
 			}
 			
+			// Only this curve is shown, not those of ROC nodes selected before.
+			Clear();
 			AddPoints(coordList,System.Drawing.Color.Red);
 			// Shows the stored Area, which stays 0 until AreaUnderCurve has been called on this
 			// Rocc.

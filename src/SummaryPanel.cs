@@ -233,6 +233,37 @@ namespace Zalbetia {
          Refresh();
 		}
 
+      /// <summary>
+      /// One x unit per run (run 0 is unused) and 100 y units for the percentages; each series
+      /// becomes its chart points.
+      /// </summary>
+      protected override void finalizeChartDimensions() {
+         if (smpct == null) { return; }
+         setTotalXvalues(smpct.TrainPcts.Count - 1);
+         setTotalYvalues(100);
+         TrainPts = chartPoints(smpct.TrainPcts);
+         TrainGp1Pts = chartPoints(smpct.Grp1PctsTrain);
+         TrainGp2Pts = chartPoints(smpct.Grp2PctsTrain);
+         if (smpct.TestPcts != null && smpct.TestPcts.Count != 0)
+         {
+            TestPts = chartPoints(smpct.TestPcts);
+            TestGp1Pts = chartPoints(smpct.Grp1PctsTest);
+            TestGp2Pts = chartPoints(smpct.Grp2PctsTest);
+         }
+      }
+
+      /// <summary>
+      /// The stored values are fractions; run i is drawn at x = i and y = value * 100.
+      /// </summary>
+      private PointF[] chartPoints(ArrayList values) {
+         PointF[] pts = new PointF[values.Count];
+         for (int run = 0; run < values.Count; run++)
+         {
+            pts[run] = chartPoint(run, Convert.ToSingle(values[run]) * 100);
+         }
+         return pts;
+      }
+
 		protected override void OnPaint(PaintEventArgs e) {
          base.OnPaint(e);
 

@@ -3568,7 +3568,7 @@ namespace Zalbetia
         void panelChartView_OnRunAdded( Object sender, EventArgs e, int runId )
         {
             statusBar.Text = "Sucessful " + runId;
-            string curPath = projData.WorkingDir + "\\" + mainTree.SelectedNode.Text + "\\images\\";
+            string curPath = projData.WorkingDir + "/" + mainTree.SelectedNode.Text + "/images/";
             string fileToSave = curPath + "BallGraph_rid_" + Math.Abs(runId) + ".png";
             if (runId > 0)
             {
@@ -3589,6 +3589,8 @@ namespace Zalbetia
                     ls.gp2Stdev = (float)tmp.stddev2;
                     panelBallGraph.lineStructs.Add(ls);
                 }
+                Directory.CreateDirectory(curPath);
+                panelBallGraph.saveImage(fileToSave, panelBallGraph.imageWidth, panelBallGraph.imageHeight);
             }
             else // if( run Id < 0)
             {
