@@ -300,6 +300,12 @@ namespace Zalbetia
                     }
                 }
             }
+            // Nothing else turns the testing controls on: once the panel is loaded they are
+            // offered, and a run without a testing selection still uses training groups only.
+            listBoxTestingGroups.Enabled = true;
+            buttonSelectAllTestingGroups.Enabled = true;
+            buttonClearTestingGroups.Enabled = true;
+            comboBoxTestingDataSet.Enabled = true;
             TabStop = true;
             this.BringToFront();
         }

@@ -3061,6 +3061,9 @@ namespace Zalbetia
                 ProjectData.DataSetInfo dsi = (ProjectData.DataSetInfo)gNode.Parent.Tag;
 
                 dsi.DataGroupings.Remove((DataGrouping)groupingNode.Tag);
+                // Removing the selected node selects a neighbour, which may be the Criteria node
+                // about to lose its scores; the Groups node is selected instead.
+                mainTree.SelectedNode = gNode;
                 groupingNode.Remove();
 
                 disableCriteriaNode(gNode.Parent, forceRemove);
