@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using MathNet.Numerics;
+using MathNet.Numerics.Distributions;
 
 namespace Zalbetia
 {
@@ -70,11 +70,11 @@ namespace Zalbetia
 			int row2 = c + d;
 			int present = a + c;
 			int n = row1 + row2;
-			double observed = TableLn(a, row1, row2, present, n);
+			double observed = Hypergeometric.PMFLn(n, present, row1, a);
 			double p = 0;
 			for (int x = Math.Max(0, present - row2); x <= Math.Min(row1, present); x++)
 			{
-				double ln = TableLn(x, row1, row2, present, n);
+				double ln = Hypergeometric.PMFLn(n, present, row1, x);
 				// A relative tolerance keeps tables as likely as the observed one despite rounding.
 				if (ln <= observed + 1E-7)
 				{
@@ -82,15 +82,6 @@ namespace Zalbetia
 				}
 			}
 			return Math.Min(1.0, p);
-		}
-
-		/// <summary>
-		/// Log probability of x present in group 1 given the margins.
-		/// </summary>
-		private static double TableLn(int x, int row1, int row2, int present, int n)
-		{
-			return SpecialFunctions.BinomialLn(row1, x) + SpecialFunctions.BinomialLn(row2, present - x)
-				- SpecialFunctions.BinomialLn(n, present);
 		}
 	}
 }

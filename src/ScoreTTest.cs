@@ -179,6 +179,15 @@ namespace Zalbetia
 			{
 				TValueByRow[row] = Math.Abs(this.GetDataPoint(row, 0));
 			}
+			// The grouped values are read once; every permutation only relabels them.
+			double[,] values = new double[dataset.NumRows, cols.Count];
+			for (int row = 0; row < dataset.NumRows; row++)
+			{
+				for (int i = 0; i < cols.Count; i++)
+				{
+					values[row, i] = dataset.GetDataPoint(row, (int)cols[i]);
+				}
+			}
 			double[,] permutation = new double[dataset.NumRows, this.famWise ? this.pNumber : 0];
 			int[] exceed = new int[dataset.NumRows];
 			Random random = new Random();
@@ -198,10 +207,9 @@ namespace Zalbetia
 					ArrayList values2 = new ArrayList();
 					for (int i = 0; i < cols.Count; i++)
 					{
-						double value = dataset.GetDataPoint(row, (int)cols[i]);
-						if (!Double.IsNaN(value))
+						if (!Double.IsNaN(values[row, i]))
 						{
-							((int)labels[i] == 1 ? values1 : values2).Add(value);
+							((int)labels[i] == 1 ? values1 : values2).Add(values[row, i]);
 						}
 					}
 					double t = Math.Abs(TValue(values1, values2));
