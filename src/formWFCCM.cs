@@ -1026,7 +1026,12 @@ namespace Zalbetia
 
                     statusBar.Text = "Wfccm 2 is ready.";
 
-                    if (mainTree.Nodes.Count != 0)
+                    // Removing the selected last node can leave none selected.
+                    if (mainTree.Nodes.Count != 0 && mainTree.SelectedNode == null)
+                    {
+                        mainTree.SelectedNode = mainTree.Nodes[mainTree.Nodes.Count - 1];
+                    }
+                    else if (mainTree.Nodes.Count != 0)
                     {
                         TreeViewEventArgs tvea = new TreeViewEventArgs(mainTree.SelectedNode);
                         mainTree_AfterSelect(sender, tvea);

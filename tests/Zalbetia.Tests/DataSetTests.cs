@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Xunit;
 
@@ -87,27 +86,19 @@ namespace Zalbetia.Tests
 		[Fact]
 		public void StartingWithAStateFileRestoresTheTree()
 		{
-			string path = TestData.Write("d.txt", lines);
-			ProjectData pd = new ProjectData();
-			pd.WorkingDir = Path.GetDirectoryName(path);
-			ProjectData.DataSetInfo dsi = new ProjectData.DataSetInfo();
-			dsi.DataPath = path;
+			ProjectData.DataSetInfo dsi = TestData.DataSetInfo(TestData.Write("d.txt", lines));
 			DataGrouping dg = TestData.Grouping("ab", 2, "A", "B", "C", "D");
 			dsi.DataGroupings.Add(dg);
 			ScoreTTest ttest = new ScoreTTest();
-			ttest.GenerateScores(new DataSet(path), dg);
+			ttest.GenerateScores(dsi.Data, dg);
 			Score score = new Score();
 			score.Merge(ttest);
 			score.Name = "ab";
 			dsi.Scores.Add(score);
-			pd.DataSetInfos.Add(dsi);
-			string state = pd.WorkingDir + "/s.ws2";
-			using (Stream stream = File.Create(state))
-				new BinaryFormatter().Serialize(stream, pd);
 
-			using (formWFCCM form = new formWFCCM(state))
+			using (formWFCCM form = TestData.Start(dsi))
 			{
-				TreeView tree = (TreeView)form.Controls.Find("mainTree", true)[0];
+				TreeView tree = TestData.Find<TreeView>(form, "mainTree");
 				Assert.IsType<ProjectData>(tree.Tag);
 				TreeNode data = tree.Nodes[0];
 				Assert.Equal("d.txt", data.Text);
@@ -115,6 +106,25 @@ namespace Zalbetia.Tests
 				Assert.Equal("ab", data.Nodes[0].Nodes[0].Text);
 				Assert.Equal("Scores", data.Nodes[0].Nodes[0].Nodes[0].Text);
 				Assert.Equal("Criteria", data.Nodes[1].Text);
+			}
+		}
+
+		[Fact]
+		public void RemovingTheLastDataSetSelectsTheOneLeft()
+		{
+			ProjectData.DataSetInfo first = TestData.DataSetInfo(TestData.Write("d.txt", lines));
+			ProjectData.DataSetInfo last = TestData.DataSetInfo(TestData.Write("e.csv", Array.ConvertAll(lines, l => l.Replace('\t', ','))));
+			using (formWFCCM form = TestData.Start(first, last))
+			{
+				TreeView tree = TestData.Find<TreeView>(form, "mainTree");
+				tree.SelectedNode = tree.Nodes[1];
+				MenuItem remove = form.Menu.MenuItems[0].MenuItems[0].MenuItems[4];
+				remove.PerformClick();
+				Assert.Single(tree.Nodes);
+				Assert.Same(tree.Nodes[0], tree.SelectedNode);
+				// The data set's panel and menu are back for the one left.
+				Assert.True(remove.Enabled);
+				Assert.Equal(first.DataPath, TestData.Find<Label>(form, "dataPath").Text);
 			}
 		}
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
 using Xunit;
 
 // Windows Forms under Mono keeps one UI thread; test classes must not run in parallel.
@@ -39,6 +41,43 @@ namespace Zalbetia.Tests
 			for (int i = 0; i < columns.Length; i++)
 				dg.Add(columns[i], i < n1 ? "a" : "b", i < n1 ? 1 : 2);
 			return dg;
+		}
+
+		/// <summary>
+		/// A data set read from the file at path, with its columns and rows.
+		/// </summary>
+		public static ProjectData.DataSetInfo DataSetInfo(string path)
+		{
+			ProjectData.DataSetInfo dsi = new ProjectData.DataSetInfo();
+			dsi.DataPath = path;
+			dsi.Data = new DataSet(path);
+			dsi.DataRows = dsi.Data;
+			return dsi;
+		}
+
+		/// <summary>
+		/// Saves a state holding the data sets beside the first and starts the main form on it,
+		/// shown, as the start command does with a state file.
+		/// </summary>
+		public static formWFCCM Start(params ProjectData.DataSetInfo[] dsis)
+		{
+			ProjectData pd = new ProjectData();
+			pd.WorkingDir = Path.GetDirectoryName(dsis[0].DataPath);
+			pd.DataSetInfos.AddRange(dsis);
+			string state = pd.WorkingDir + "/s.ws2";
+			using (Stream stream = File.Create(state))
+				new BinaryFormatter().Serialize(stream, pd);
+			formWFCCM form = new formWFCCM(state);
+			form.Show();
+			return form;
+		}
+
+		/// <summary>
+		/// The control of that name on the form.
+		/// </summary>
+		public static T Find<T>(Form form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
 		}
 	}
 }
