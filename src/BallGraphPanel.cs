@@ -168,7 +168,7 @@ namespace Zalbetia
 
         /// <summary>
         /// Maps a data value linearly onto the horizontal pixel span. graphMin lands on leftMargin
-        /// and graphMax on rightMargin. If graphMin equals graphMax, the divisor is zero.
+        /// and graphMax on rightMargin.
         /// </summary>
         public float realToAbs(float x)
         {
@@ -210,6 +210,8 @@ namespace Zalbetia
                 graphMax = (int)Math.Ceiling(graphMax) + Math.Abs((tickStep - ((int)Math.Ceiling(graphMax) % tickStep)) % tickStep);
                 graphMin = (int)Math.Floor(graphMin) - Math.Abs((tickStep+((int)Math.Floor(graphMin) % tickStep)) % tickStep);
             }
+            // An empty range, as for rows with no spread, gets one tick step of width.
+            if (graphMax == graphMin) { graphMax += tickStep; }
 
             // The side margin is marginPct of the width, capped at marginMax. For example, 1024 *
             // 0.1 = 102.4 exceeds 50, so each margin is 50.
@@ -269,31 +271,39 @@ namespace Zalbetia
 
                 // Maps one copy of the texture onto the circle's bounding box. The transforms add
                 // to the brush's current matrix, so the ResetTransform calls below are needed
-                // before the brush is reused.
-                blueBrush.TranslateTransform(x1, def * c - d1);
-                blueBrush.ScaleTransform(2 * d1 / blueBrush.Image.Width, 2 * d1 / blueBrush.Image.Height);
-                redBrush.TranslateTransform(x2, def * c - d2);
-                redBrush.ScaleTransform(2 * d2 / redBrush.Image.Width, 2 * d2 / redBrush.Image.Height);                
-
-                g.FillEllipse(blueBrush, x1, def * c - d1, 2 * d1, 2 * d1);
-                g.FillEllipse(redBrush, x2, def * c - d2, 2 * d2, 2 * d2);                
+                // before the brush is reused. A circle whose radius is under a pixel is not filled.
+                if (d1 >= 1)
+                {
+                    blueBrush.TranslateTransform(x1, def * c - d1);
+                    blueBrush.ScaleTransform(2 * d1 / blueBrush.Image.Width, 2 * d1 / blueBrush.Image.Height);
+                    g.FillEllipse(blueBrush, x1, def * c - d1, 2 * d1, 2 * d1);
+                }
+                if (d2 >= 1)
+                {
+                    redBrush.TranslateTransform(x2, def * c - d2);
+                    redBrush.ScaleTransform(2 * d2 / redBrush.Image.Width, 2 * d2 / redBrush.Image.Height);                
+                    g.FillEllipse(redBrush, x2, def * c - d2, 2 * d2, 2 * d2);                
+                }
 
                 blueBrush.ResetTransform();
                 redBrush.ResetTransform();
 
                 // The purple fill marks the area where the two circles overlap.
-                GraphicsPath gpath = new GraphicsPath();
-                gpath.AddEllipse(x1, def * c - d1, 2 * d1, 2 * d1);
-                System.Drawing.Region g1 = new System.Drawing.Region(gpath);
-                gpath.Reset();
+                if (d1 >= 1 && d2 >= 1)
+                {
+                    GraphicsPath gpath = new GraphicsPath();
+                    gpath.AddEllipse(x1, def * c - d1, 2 * d1, 2 * d1);
+                    System.Drawing.Region g1 = new System.Drawing.Region(gpath);
+                    gpath.Reset();
 
-                gpath.AddEllipse(x2, def * c - d2, 2 * d2, 2 * d2);
-                System.Drawing.Region g2 = new System.Drawing.Region(gpath);
-                gpath.ClearMarkers();
+                    gpath.AddEllipse(x2, def * c - d2, 2 * d2, 2 * d2);
+                    System.Drawing.Region g2 = new System.Drawing.Region(gpath);
+                    gpath.ClearMarkers();
 
-                g1.Intersect(g2);
+                    g1.Intersect(g2);
 
-                g.FillRegion(Brushes.Purple, g1);
+                    g.FillRegion(Brushes.Purple, g1);
+                }
 
                 Font font = new Font("Times New Roman", labelFontSize);
 

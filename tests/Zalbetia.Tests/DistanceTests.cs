@@ -202,5 +202,29 @@ namespace Zalbetia.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void BallGraphOfARunWithNoSpreadIsSaved()
+		{
+			// Run 1 of a TopN result scores every column 0; a spread near 0 gives a radius of a
+			// fraction of a pixel.
+			foreach (float stdev in new float[] { 0, 1e-7f })
+			{
+				string png = TestData.NewFolder() + "BallGraph_rid_1.png";
+				using (BallGraphPanel panel = new BallGraphPanel())
+				{
+					BallGraphPanel.lineStruct ls = new BallGraphPanel.lineStruct();
+					ls.gp1Label = "case";
+					ls.gp2Label = "ctrl";
+					ls.gp1Stdev = stdev;
+					ls.gp2Stdev = stdev;
+					panel.lineStructs.Add(ls);
+					panel.saveImage(png, panel.imageWidth, panel.imageHeight);
+				}
+				using (Bitmap bmp = new Bitmap(png))
+					// The row's axis is still drawn across the middle.
+					Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(700, 384).ToArgb());
+			}
+		}
 	}
 }
