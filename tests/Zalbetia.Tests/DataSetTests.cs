@@ -87,15 +87,7 @@ namespace Zalbetia.Tests
 		public void StartingWithAStateFileRestoresTheTree()
 		{
 			ProjectData.DataSetInfo dsi = TestData.DataSetInfo(TestData.Write("d.txt", lines));
-			DataGrouping dg = TestData.Grouping("ab", 2, "A", "B", "C", "D");
-			dsi.DataGroupings.Add(dg);
-			ScoreTTest ttest = new ScoreTTest();
-			ttest.GenerateScores(dsi.Data, dg);
-			Score score = new Score();
-			score.Merge(ttest);
-			score.Name = "ab";
-			dsi.Scores.Add(score);
-
+			TestData.AddScores(dsi, TestData.Grouping("ab", 2, "A", "B", "C", "D"));
 			using (formWFCCM form = TestData.Start(dsi))
 			{
 				TreeView tree = TestData.Find<TreeView>(form, "mainTree");

@@ -56,6 +56,20 @@ namespace Zalbetia.Tests
 		}
 
 		/// <summary>
+		/// Adds the grouping to the data set with its t-test scores, as Generate Scores keeps them.
+		/// </summary>
+		public static void AddScores(ProjectData.DataSetInfo dsi, DataGrouping dg)
+		{
+			dsi.DataGroupings.Add(dg);
+			ScoreTTest ttest = new ScoreTTest();
+			ttest.GenerateScores(dsi.Data, dg);
+			Score score = new Score();
+			score.Merge(ttest);
+			score.Name = dg.Name;
+			dsi.Scores.Add(score);
+		}
+
+		/// <summary>
 		/// Saves a state holding the data sets beside the first and starts the main form on it,
 		/// shown, as the start command does with a state file.
 		/// </summary>
@@ -73,11 +87,11 @@ namespace Zalbetia.Tests
 		}
 
 		/// <summary>
-		/// The control of that name on the form.
+		/// The control of that name within the parent.
 		/// </summary>
-		public static T Find<T>(Form form, string name) where T : Control
+		public static T Find<T>(Control parent, string name) where T : Control
 		{
-			return (T)form.Controls.Find(name, true)[0];
+			return (T)parent.Controls.Find(name, true)[0];
 		}
 	}
 }

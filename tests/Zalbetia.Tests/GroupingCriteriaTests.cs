@@ -1,0 +1,74 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Zalbetia.Tests
+{
+	/// <summary>
+	/// Creating a grouping and a criteria manager on the main form's panels.
+	/// </summary>
+	public class GroupingCriteriaTests
+	{
+		private static readonly string[] lines = {
+			"name\tid\tA\tB\tC\tD", "a\t1\t1\t2\t7\t8", "b\t2\t2\t3\t5\t6", "c\t3\t4\t4\t4\t5", "d\t4\t8\t7\t1\t2" };
+
+		private static void Click(Control panel, string button)
+		{
+			TestData.Find<Button>(panel, button).PerformClick();
+		}
+
+		[Fact]
+		public void CreateGroupingAddsItUnderGroups()
+		{
+			ProjectData.DataSetInfo dsi = TestData.DataSetInfo(TestData.Write("d.txt", lines));
+			using (formWFCCM form = TestData.Start(dsi))
+			{
+				TreeView tree = TestData.Find<TreeView>(form, "mainTree");
+				TreeNode groups = tree.Nodes[0].Nodes[0];
+				tree.SelectedNode = groups;
+				Control panel = TestData.Find<Control>(form, "panelDataGrouping");
+				ListView ungrouped = TestData.Find<ListView>(panel, "listViewNull");
+				ungrouped.Items[0].Selected = true;
+				ungrouped.Items[1].Selected = true;
+				Click(panel, "buttonToGrp1");
+				foreach (ListViewItem item in ungrouped.Items)
+					item.Selected = true;
+				Click(panel, "buttonToGrp2");
+				TestData.Find<TextBox>(panel, "textBoxSaveName").Text = "ab";
+				Click(panel, "buttonSave");
+
+				ProjectData.DataSetInfo shown = (ProjectData.DataSetInfo)tree.Nodes[0].Tag;
+				DataGrouping dg = (DataGrouping)Assert.Single(shown.DataGroupings);
+				Assert.Equal("ab", dg.Name);
+				Assert.Equal(new int[] { 1, 1, 2, 2 }, new int[] { dg.GetGroup("A"), dg.GetGroup("B"), dg.GetGroup("C"), dg.GetGroup("D") });
+				TreeNode node = Assert.Single(groups.Nodes.Cast<TreeNode>());
+				Assert.Equal("ab", node.Text);
+				Assert.Same(dg, node.Tag);
+			}
+		}
+
+		[Fact]
+		public void CreateCriteriaManagerAddsItAndTheDistanceNode()
+		{
+			ProjectData.DataSetInfo dsi = TestData.DataSetInfo(TestData.Write("d.txt", lines));
+			TestData.AddScores(dsi, TestData.Grouping("ab", 2, "A", "B", "C", "D"));
+			using (formWFCCM form = TestData.Start(dsi))
+			{
+				TreeView tree = TestData.Find<TreeView>(form, "mainTree");
+				TreeNode criteria = tree.Nodes[0].Nodes[1];
+				tree.SelectedNode = criteria;
+				Control panel = TestData.Find<Control>(form, "panelCriteria");
+				// The proposed TopN is more than the data set's rows, which asks first.
+				TestData.Find<TextBox>(panel, "textBoxTopN").Text = "3";
+				Click(panel, "buttonSave");
+
+				ProjectData.DataSetInfo shown = (ProjectData.DataSetInfo)tree.Nodes[0].Tag;
+				TopNManager cm = Assert.IsType<TopNManager>(Assert.Single(shown.CriteriaManagers));
+				Assert.Equal("top3", cm.Name);
+				Assert.Equal(3, cm.MaxN);
+				Assert.Equal("top3", Assert.Single(criteria.Nodes.Cast<TreeNode>()).Text);
+				Assert.Equal("Distance", tree.Nodes[0].Nodes[2].Text);
+			}
+		}
+	}
+}
