@@ -699,7 +699,7 @@ namespace Zalbetia
                                 if (stdFunction == "") {
                                     stdFunction = "( " ;
                                 }
-                                if (stdFunction != "( ") {
+                                if (!stdFunction.EndsWith("( ")) {
                                     stdFunction += "+ ";
                                 }
                                 
@@ -711,7 +711,11 @@ namespace Zalbetia
                         case "info":
                             if (criteria is TopNManager) {
                                 // Prepends rather than appends, so the factor wraps every term
-                                // seen so far and any added later.
+                                // seen so far and any added later; before any term it opens their
+                                // parenthesis.
+                                if (stdFunction == "") {
+                                    stdFunction = "( ";
+                                }
                                 stdFunction = "( 1 - info ) * " + stdFunction;
                                 numEquations += 1;
                             }
@@ -736,21 +740,21 @@ namespace Zalbetia
                                         {
                                             if (TvalueStdNotUsed)
                                             {
-                                                if (stdFunction != "( ") {
+                                                if (!stdFunction.EndsWith("( ")) {
                                                     stdFunction += "+ ";
                                                 }
                                                 stdFunction += "tvalue_std ";
                                                 TvalueStdNotUsed = false;
                                             }
                                         } else {
-                                            if (stdFunction != "( ") {
+                                            if (!stdFunction.EndsWith("( ")) {
                                                 stdFunction += "+ ";
                                             }
                                             stdFunction += col.Substring(5) + "value_std ";
                                         }
                                     }
                                 } else {
-                                    if (stdFunction != "( ") {
+                                    if (!stdFunction.EndsWith("( ")) {
                                         stdFunction += "+ ";
                                     }
                                     stdFunction += col + "_std ";
@@ -765,6 +769,13 @@ namespace Zalbetia
                 // With no counted terms the function stays empty. This happens for a Cutoff
                 // manager holding only numPass or info lines.
                 if (numEquations > 0) {
+                    // Terms left empty, as for an info line alone, stand for 1.
+                    if (stdFunction == "") {
+                        stdFunction = "( ";
+                    }
+                    if (stdFunction.EndsWith("( ")) {
+                        stdFunction += "1 ";
+                    }
                     // Adds the info factor whenever the score list offers info, even if no info
                     // criterion was added. The IndexOf test stops it from being added a second
                     // time.
@@ -945,7 +956,8 @@ namespace Zalbetia
             if (!loadInProgress)
             {
                 // If the user declares No, the combo is put back to match the current manager. The
-                // flag is dropped so the reset does not ask again.
+                // handler is detached meanwhile, so the reset neither asks again nor changes the
+                // manager.
                 if (changeTypeWarning) 
                 {
                     DialogResult r = MessageBox.Show(
@@ -957,7 +969,7 @@ namespace Zalbetia
                         MessageBoxIcon.Warning);
                     if (r == DialogResult.No) 
                     {
-                        changeTypeWarning = false;
+                        comboBoxCriteriaType.SelectedIndexChanged -= new System.EventHandler(this.comboBoxCriteriaType_SelectedIndexChanged);
                         if (criteria is TopNManager)
                         {
                             comboBoxCriteriaType.SelectedIndex = 0;
@@ -966,7 +978,7 @@ namespace Zalbetia
                         {
                             comboBoxCriteriaType.SelectedIndex = 1;
                         }
-                        changeTypeWarning = true;
+                        comboBoxCriteriaType.SelectedIndexChanged += new System.EventHandler(this.comboBoxCriteriaType_SelectedIndexChanged);
                         return;
                     }
                 }
@@ -1020,9 +1032,15 @@ namespace Zalbetia
             System.EventArgs e)
         {
             int val;
+            // An emptied box, as while typing a new number or after the clear below, waits for
+            // digits without an error.
+            if (this.textBoxTopN.Text == "")
+            {
+                return;
+            }
             try 
             {
-                // Fires on every edit, including while loading. An empty or partial entry shows
+                // Fires on every edit, including while loading. Text that is not a number shows
                 // the error and clears the box. The cast also throws unless the manager is TopN.
                 val = Int32.Parse(this.textBoxTopN.Text);
             }
@@ -1050,8 +1068,8 @@ namespace Zalbetia
             {
                 criteria.SignLead = match;
             }
-            // Rebuilding the follow list drops every follow selection, so SignFollow has to be
-            // reapplied afterwards.
+            // Rebuilding the follow list drops every follow selection, so SignFollow is then
+            // taken again from the list, which shows none.
             listBoxSignedFollow.Items.Clear();
             foreach (string stat in comboBoxSignedLead.Items)
             {
@@ -1060,6 +1078,7 @@ namespace Zalbetia
                     this.listBoxSignedFollow.Items.Add(stat);
                 }
             }
+            listBoxSignedFollow_SelectedIndexChanged(null, null);
         }
 
         private void listBoxSignedFollow_SelectedIndexChanged(
@@ -1083,10 +1102,10 @@ namespace Zalbetia
             if (e.Index != -1)
             {
                 e.DrawBackground();
-                Brush br = new SolidBrush(SystemColors.WindowText);
+                Brush br = SystemBrushes.WindowText;
                 if (e.Index == listBoxCriteria.SelectedIndex)
                 {
-                    br = new SolidBrush(SystemColors.HighlightText);
+                    br = SystemBrushes.HighlightText;
                 }
                 // For TopN, the first ASC/DESC row is painted blue as the lead ordering. The scan
                 // runs for every item drawn.

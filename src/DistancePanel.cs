@@ -441,7 +441,6 @@ namespace Zalbetia
 						    foreach (TreeNode tNode in listBoxTrainingGroups.SelectedItems)
 						    {
 							    DataGrouping dg = (DataGrouping)tNode.Tag;
-							    innerCount = 0;
 							    Score rkscr = null;
 							    foreach (TreeNode scr in tNode.Nodes)
 							    {

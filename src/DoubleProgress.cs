@@ -167,6 +167,8 @@ namespace	Zalbetia
 		/// </summary>
 		public DialogResult ShowDialog( IWin32Window owner )
 		{
+			// The caller's priority is put back once the dialog closes.
+			ThreadPriority callerPriority = Thread.CurrentThread.Priority;
 			Thread.CurrentThread.Priority = ThreadPriority.Lowest;
 
 			// Reading Handle forces the window handle to exist before the worker starts, so the
@@ -180,7 +182,9 @@ namespace	Zalbetia
 		    this.workerThread.Start();
 			this.label_inner.Text = "started";
 
-			return base.ShowDialog(owner);
+			DialogResult result = base.ShowDialog(owner);
+			Thread.CurrentThread.Priority = callerPriority;
+			return result;
 		}
 
 		public void StartThread()

@@ -60,12 +60,12 @@ namespace Zalbetia
 			System.Drawing.Point cursor = System.Windows.Forms.Cursor.Position;
 
 			//Get the control at the current Cursor position
-			Control control = this.myParent.GetChildAtPoint(cursor);
+			Control control = this.myParent.GetChildAtPoint(this.myParent.PointToClient(cursor));
 
 			//Check, if we a really have a listView Control
 			if (control != null && control.Name.Equals("groupBox1"))
 			{
-				control = control.GetChildAtPoint(System.Windows.Forms.Cursor.Position);
+				control = control.GetChildAtPoint(control.PointToClient(cursor));
 			}
 				
 			if (control == null || control == this)
@@ -97,7 +97,7 @@ namespace Zalbetia
 				list.Items.Add(lvw);
 				
 				// The group is keyed by the text of the item's first subitem.
-				this.MyParent.DataGrouping.SetGroup(lvw.SubItems[0].Text, this.grpNo);
+				this.MyParent.DataGrouping.SetGroup(lvw.SubItems[0].Text, list.grpNo);
 			}
 		}
 	}

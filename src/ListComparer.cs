@@ -32,9 +32,9 @@ public class ListComparer : IComparer {
 
 	// Implements IComparer.Compare
 	public int Compare(object x, object y) {
-		// Items without the column compare as equal to anything. Only x is checked, so y must have
-		// at least as many subitems.
-		if (((ListViewItem) x).SubItems.Count <= cIndex || ((ListViewItem) x).SubItems[cIndex] == null) {
+		// Items without the column compare as equal to anything, on either side.
+		if (((ListViewItem) x).SubItems.Count <= cIndex || ((ListViewItem) x).SubItems[cIndex] == null
+			|| ((ListViewItem) y).SubItems.Count <= cIndex || ((ListViewItem) y).SubItems[cIndex] == null) {
 			return 0;
 		}
 		string s1 = ((ListViewItem) x).SubItems[cIndex].Text;		

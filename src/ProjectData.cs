@@ -74,9 +74,8 @@ namespace Zalbetia
 			{
 				dataPath = cloneMe.DataPath;
 				InfoSetPath = cloneMe.InfoSetPath;
-				// The getter falls back to loggedData, so when the source has no raw data the copy
-				// stores its logged set as raw and HasRaw turns true.
-				Data = cloneMe.Data;
+				// The field, not the getter, which falls back to loggedData.
+				data = cloneMe.data;
 				InfoSets = cloneMe.InfoSets;
 				DataGroupings = cloneMe.DataGroupings;
 				activeDescriptor = cloneMe.ActiveDescriptor;

@@ -609,12 +609,9 @@ namespace Zalbetia
         {
             try
             {
-                if (args.Length == 1)
+                if (args.Length == 1 && args[0].ToLower().EndsWith(".ws2"))
                 {
-                    if (args[0].EndsWith(".ws2"))
-                    {
-                        Application.Run(new formWFCCM(args[0]));
-                    }
+                    Application.Run(new formWFCCM(args[0]));
                 }
                 else
                 {
@@ -1567,6 +1564,44 @@ namespace Zalbetia
 
 
         /// <summary>
+        /// Lets a state file name only this program's types and the framework's values and
+        /// collections, so a state from elsewhere cannot have other objects built.
+        /// </summary>
+        private class StateBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !Allowed(type))
+                {
+                    throw new System.Runtime.Serialization.SerializationException(typeName + " is not part of a saved state");
+                }
+                return type;
+            }
+
+            private static bool Allowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return Allowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    foreach (Type argument in type.GetGenericArguments())
+                    {
+                        if (!Allowed(argument))
+                        {
+                            return false;
+                        }
+                    }
+                }
+                return type.Assembly == typeof(ProjectData).Assembly || type.IsPrimitive || type == typeof(string)
+                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
+                    || type.Namespace == "System.Globalization";
+            }
+        }
+
+        /// <summary>
         /// Loads the state from a *.ws2 file.
         /// </summary>
         /// <param name="statefile">filename and path of the file</param>
@@ -1584,6 +1619,7 @@ namespace Zalbetia
             }
 
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new StateBinder();
             ProjectData ws2 = null;
             try
             {

@@ -70,5 +70,64 @@ namespace Zalbetia.Tests
 				Assert.Equal("Distance", tree.Nodes[0].Nodes[2].Text);
 			}
 		}
+			/// <summary>
+		/// Starts on a data set with t-test and info scores and selects its Criteria node.
+		/// </summary>
+		private static formWFCCM StartOnCriteria(out Control panel)
+		{
+			ProjectData.DataSetInfo dsi = TestData.DataSetInfo(TestData.Write("d.txt", lines));
+			DataGrouping dg = TestData.Grouping("ab", 2, "A", "B", "C", "D");
+			TestData.AddScores(dsi, dg);
+			ScoreInfo info = new ScoreInfo();
+			info.GenerateScores(dsi.Data, dg);
+			((Score)dsi.Scores[0]).Merge(info);
+			formWFCCM form = TestData.Start(dsi);
+			TreeView tree = TestData.Find<TreeView>(form, "mainTree");
+			tree.SelectedNode = tree.Nodes[0].Nodes[1];
+			panel = TestData.Find<Control>(form, "panelCriteria");
+			return form;
+		}
+
+		[Fact]
+		public void FunctionOfAnInfoLineAloneIsWhole()
+		{
+			Control panel;
+			using (formWFCCM form = StartOnCriteria(out panel))
+			{
+				ListBox list = TestData.Find<ListBox>(panel, "listBoxCriteria");
+				Assert.Equal(new[] { "prob_t ASC ", "info == 0" }, list.Items.Cast<string>());
+				list.SelectedIndex = 0;
+				Click(panel, "buttonRemoveCriteria");
+				Assert.Equal("( numPass / 2 ) * ( 1 - info ) * ( 1 )", TestData.Find<TextBox>(panel, "textBoxSTDFunction").Text);
+			}
+		}
+
+		[Fact]
+		public void NewSignedLeadLeavesNoHiddenFollows()
+		{
+			Control panel;
+			using (formWFCCM form = StartOnCriteria(out panel))
+			{
+				ComboBox lead = TestData.Find<ComboBox>(panel, "comboBoxSignedLead");
+				ListBox follows = TestData.Find<ListBox>(panel, "listBoxSignedFollow");
+				string follow = (string)follows.Items[0];
+				follows.SetSelected(0, true);
+				lead.SelectedItem = follow;
+				CriteriaManager cm = ((CriteriaManagerPanel)panel).CriteriaManager;
+				Assert.Equal(follow, cm.SignLead);
+				Assert.Empty(follows.SelectedItems);
+				Assert.Empty(cm.SignFollow);
+			}
+		}
+
+		[Fact]
+		public void SortingRowsOfUnevenLengthIsSymmetric()
+		{
+			ListComparer comparer = new ListComparer(1);
+			ListViewItem shorter = new ListViewItem("A");
+			ListViewItem longer = new ListViewItem(new[] { "B", "2" });
+			Assert.Equal(0, comparer.Compare(shorter, longer));
+			Assert.Equal(0, comparer.Compare(longer, shorter));
+		}
 	}
 }
