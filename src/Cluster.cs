@@ -159,9 +159,10 @@ namespace Zalbetia
         /// </summary>
         private void SaveCluster(string fileName, DataGrouping grouping, char geneMetric, char arrayMetric)
         {
+            // Closed in the finally below, on failure as well.
+            FileStream fs = null;
             try
             {
-                FileStream fs;
                 StreamWriter sw;
 
                 try
@@ -317,6 +318,13 @@ namespace Zalbetia
             catch (Exception e)
             {
                 throw new Exception(e.Message + "\n Failed to write " + this.GetType().ToString() + "'" + name + "to the file '" + fileName + "'!");
+            }
+            finally
+            {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
             }
         }
 
@@ -938,15 +946,17 @@ namespace Zalbetia
             // "data.txt" gives data.gtr, data.atr and data.cdt. After a 100-row partial load the
             // names become data_100.gtr and so on.
             string ext = new FileInfo(fileName).Extension;
-            string gene = fileName.Replace(ext, ".gtr");
-            string array = fileName.Replace(ext, ".atr");
-            string save = fileName.Replace(ext, ".cdt");
+            // Only the extension at the end is swapped; a name without one keeps its whole text.
+            string stem = fileName.Substring(0, fileName.Length - ext.Length);
+            string gene = stem + ".gtr";
+            string array = stem + ".atr";
+            string save = stem + ".cdt";
 
             if (this.partialRowNum != 0)
             {
-                gene = fileName.Replace(ext, "_" + this.partialRowNum.ToString() + ".gtr");
-                array = fileName.Replace(ext, "_" + this.partialRowNum.ToString() + ".atr");
-                save = fileName.Replace(ext, "_" + this.partialRowNum.ToString() + ".cdt");
+                gene = stem + "_" + this.partialRowNum.ToString() + ".gtr";
+                array = stem + "_" + this.partialRowNum.ToString() + ".atr";
+                save = stem + "_" + this.partialRowNum.ToString() + ".cdt";
             }
             if (pathName != "")
             {

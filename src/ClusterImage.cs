@@ -176,6 +176,7 @@ int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, int dwRop);
               PaintEventArgs pe =
                   new PaintEventArgs(this.CreateGraphics(), new Rectangle(Location, Size));
               OnPaint(pe, true, imgName, this.Width, this.Height,0f,0f);
+              pe.Graphics.Dispose();
 
         }
 
@@ -260,7 +261,10 @@ int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, int dwRop);
                         negative = true;
                     }
                     Color color = stdColor(stdValue, negative);
-                    g.FillRectangle(new SolidBrush(color), rect);
+                    using (SolidBrush brush = new SolidBrush(color))
+                    {
+                        g.FillRectangle(brush, rect);
+                    }
                     x += tw;
                 }
                 y += th;
@@ -279,6 +283,8 @@ int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, int dwRop);
             if (saveImg)
             {
                 bmp.Save(imgName, ImageFormat.Png);
+                g.Dispose();
+                bmp.Dispose();
             }
         }
 

@@ -104,6 +104,8 @@ namespace Zalbetia
 		/// </summary>
 		public static ClusterNode Load(string fileName, ClusterSummary Esum)
 		{
+			// Closed in the finally below, on failure as well.
+			FileStream file = null;
 			try
 			{
 				// Each line reads "node, left, right, weight". A child name not yet seen gets a
@@ -121,7 +123,6 @@ namespace Zalbetia
 				{
 					isGtr = false;
 				}
-				FileStream file;
 				StreamReader sR;
 
 				// open file for reading
@@ -316,6 +317,13 @@ namespace Zalbetia
 			catch (Exception e)
 			{
 				throw new Exception(e.Message + "\n  Failed to create a clustering from the file `" + fileName + "'!");			
+			}
+			finally
+			{
+				if (file != null)
+				{
+					file.Close();
+				}
 			}
 		}
 

@@ -36,16 +36,24 @@ namespace Zalbetia
 		}
 
 		/// <summary>
-		/// Image-only layout with no trees. ClusterSummary, the tree roots and pSize stay unset
-		/// here.
+		/// Image-only layout with no trees. ClusterSummary holds only the data set, for Save; the
+		/// tree roots and pSize stay unset here.
 		/// </summary>
 		public ClusterPanel(DataSet dSet,DataGrouping dGrp, Size pSize)
 		{
 			hasRowCol = false;
 			Clusterimage = new ClusterImage(dSet, dGrp);
 			Clusterimage.DrawLines = true;
+			ClusterImage image = Clusterimage;
+			ClusterSummary = new ClusterSummary();
+			ClusterSummary.Dset = dSet;
 			
 			InitializeComponent();
+			// InitializeComponent puts an empty image in place; the data set's image takes its
+			// place.
+			this.Controls.Remove(Clusterimage);
+			Clusterimage = image;
+			this.Controls.Add(Clusterimage);
 			rows.Visible = false;
 			this.columns.Visible = false;
 			this.trackBarCols.Visible = false;

@@ -187,15 +187,15 @@ namespace Zalbetia
 			// later line holds a tree name, an integer id, a row name and one value per column,
 			// with "." read as NaN.
 			dset = new DataSet();
+			// Closed in the finally below, on failure as well.
+			FileStream file = null;
+			StreamReader sR;
 
 			try
 			{
 				// The name and rank lists are not cleared, so Load expects a new instance. Loading
 				// again repeats keys and the SortedList adds throw.
 				dset.Clear();
-
-				FileStream file;
-				StreamReader sR;
 
 				try
 				{
@@ -282,6 +282,13 @@ namespace Zalbetia
 				// Every failure, inner ones included, is rethrown as a plain Exception with the
 				// messages chained. Callers see only the message text.
 				throw new Exception(e.Message + "\n  Failed to load a " + this.GetType().ToString() + " from the file `" + fileName + "'!");
+			}
+			finally
+			{
+				if (file != null)
+				{
+					file.Close();
+				}
 			}
 			
 			// Trim runs only after a complete load.

@@ -280,7 +280,10 @@ namespace Zalbetia
                                 colorBox = Color.White;
                             }
                         }
-                        g.FillRectangle(new SolidBrush(colorBox), node.CoordPt * xunit + xOffset, yMax + yOffset, xunit, yunit * 1);
+                        using (SolidBrush brush = new SolidBrush(colorBox))
+                        {
+                            g.FillRectangle(brush, node.CoordPt * xunit + xOffset, yMax + yOffset, xunit, yunit * 1);
+                        }
                         if (ShowLabels)
                         {
                             StringFormat format = new StringFormat(StringFormatFlags.DirectionVertical);
@@ -288,8 +291,10 @@ namespace Zalbetia
                             // The -9 shifts the vertical text left so it sits roughly centred on
                             // the leaf column at a 9-point font.
                             g.DrawString(node.DataName, fontLablel, Brushes.Black, node.CoordPt * xunit + 0.5f * xunit + xOffset - 9, yMax + yOffset, format);
+                            format.Dispose();
                         }
                     }
+                    fontLablel.Dispose();
 
                 }
             }
@@ -319,14 +324,19 @@ namespace Zalbetia
 
                         // In horizontal mode the strip is the column starting at xMax, one xunit
                         // wide.
-                        g.FillRectangle(new SolidBrush(colorBox), xMax + xOffset, node.CoordPt * yunit + yOffset, xunit * 1, yunit);
+                        using (SolidBrush brush = new SolidBrush(colorBox))
+                        {
+                            g.FillRectangle(brush, xMax + xOffset, node.CoordPt * yunit + yOffset, xunit * 1, yunit);
+                        }
                         if (ShowLabels)
                         {
                             StringFormat format = new StringFormat();
                             format.Alignment = StringAlignment.Near;
                             g.DrawString(node.DataName, fontLablel, Brushes.Black, xMax + xOffset, node.CoordPt * yunit + yOffset, format);
+                            format.Dispose();
                         }
                     }
+                    fontLablel.Dispose();
 
 
                 }

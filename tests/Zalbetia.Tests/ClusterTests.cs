@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Zalbetia.Tests
@@ -48,6 +49,36 @@ namespace Zalbetia.Tests
 			double d01 = 1 - double.Parse(gtr[0].Split('\t')[3]);
 			Assert.InRange(d01, 1E-4, 0.1);
 			Assert.Equal(2 - d01 / 2, 1 - double.Parse(gtr[1].Split('\t')[3]), 10);
+		}
+			[Fact]
+		public void OutputNamesSwapOnlyTheFileExtension()
+		{
+			string path = TestData.Write("d.txt", "name\tid\tA\tB\tC\tD", "r0\t1\t1\t2\t3\t4", "r1\t2\t4\t3\t2\t1", "r2\t3\t2\t4\t6\t8");
+			string fileName = Path.GetDirectoryName(path) + "/run.txt.d/_g";
+			Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+			Cluster clus = new Cluster(new DataSet(path), fileName);
+			clus.SetMetric('c', 'c', 'a');
+			clus.Hierarchical(TestData.Grouping("g", 2, "A", "B", "C", "D"));
+			Assert.True(File.Exists(fileName + ".gtr"));
+			Assert.True(File.Exists(fileName + ".cdt"));
+		}
+
+		[Fact]
+		public void AFailedSummaryLoadReleasesTheFile()
+		{
+			string path = TestData.Write("_g.cdt", "GID\tid\tNAME\tA", "\t\t\tARRY0X", "GENE0X\tx\tr0\t1");
+			Assert.ThrowsAny<Exception>(() => new ClusterSummary().Load(path));
+			File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+		}
+
+		[Fact]
+		public void DataSetPanelShowsItsOwnImage()
+		{
+			string path = TestData.Write("d.txt", "name\tid\tA\tB", "r0\t1\t1\t2");
+			ClusterPanel panel = new ClusterPanel(new DataSet(path), TestData.Grouping("g", 1, "A", "B"), new System.Drawing.Size(40, 30));
+			ClusterImage image = Assert.Single(panel.Controls.OfType<ClusterImage>());
+			Assert.True(image.DrawLines);
+			Assert.Equal(new System.Drawing.Size(40, 30), image.Size);
 		}
 	}
 }
