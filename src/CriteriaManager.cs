@@ -405,7 +405,7 @@ namespace Zalbetia
         {
             ArrayList managers = new ArrayList();
             //we want to match this string -- tops1, tops2, toP72, top8,top4
-            Regex reTop = new Regex("^top[^0-9]*[1-9][0-9]*.*$", RegexOptions.IgnoreCase);
+            Regex reTop = new Regex("^top[^0-9]*([1-9][0-9]*).*$", RegexOptions.IgnoreCase);
             char[] delims = { ' ', '\t' };
             try
             {
@@ -447,11 +447,11 @@ namespace Zalbetia
                     if (m.Success)
                     {
                         myCriteria = new TopNManager();
-                        // int.Parse on the whole line fails whenever it contains the "top" text,
-                        // so MaxN is left at its default and the error is swallowed.
+                        // MaxN is the number in the name, for example 50 from "top50". A number too
+                        // large for an int leaves the default.
                         try
                         {
-                            ((TopNManager)myCriteria).MaxN = int.Parse(line);
+                            ((TopNManager)myCriteria).MaxN = int.Parse(m.Groups[1].Value);
                         }
                         catch
                         { }
@@ -668,10 +668,14 @@ namespace Zalbetia
                 // Both the column name and the operator must match.
                 if (colCrit.ColumnName.Equals(colName) && colCrit.Operator.Equals(colOperator))
                 {
-                    // When only one value is left, the whole column entry is removed whatever
-                    // valueToRemove is, and true is returned.
+                    // When only one value is left, the whole column entry is removed if that value
+                    // is valueToRemove, and true is returned.
                     if (colCrit.Values.Count <= 1)//remove the criteria, its the only value here
                     {
+                        if (colCrit.Values.Count == 1 && !colCrit.Values.Contains(valueToRemove))
+                        {
+                            return false;
+                        }
                         ColCriteria.Remove(colCrit);
                         return true;
 

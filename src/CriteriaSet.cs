@@ -266,6 +266,8 @@ namespace Zalbetia
 		/// <exception cref="Exception">Thrown for IO errors or poorly formatted input files</exception>
 		public void Load(string fileName)
 		{
+			// Closed in the finally below, on failure as well.
+			FileStream stream = null;
 			try
 			{
 				// Clear runs before the file is opened, so a load that fails on a missing file
@@ -273,7 +275,6 @@ namespace Zalbetia
 				Clear();
 
 				// Open the file for reading (this will throw an exception if file does not exist).
-				FileStream stream;
 				try
 				{
 					// FileShare.None locks the file against any other reader or writer while it is
@@ -336,6 +337,13 @@ namespace Zalbetia
 				// Each layer appends its own text to the message, so the final message reads from
 				// the innermost cause outward.
 				throw( new Exception( exception.Message + "\n  Failed to load a " + this.GetType().ToString() + " from the file `" + fileName + "'!" ) );
+			}
+			finally
+			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
 			}
 		}//load
 		

@@ -64,22 +64,23 @@ namespace Zalbetia
 
 					foreach(ColumnCriteria col in colCriteria)
 					{ 
-						// Sorting here reorders the column's own list in place, which also changes
-						// the order that GetCriteria indexes into.
-						col.Values.Sort();
+						// A sorted copy, so the column's own list keeps the order that GetCriteria
+						// indexes into.
+						ArrayList values = new ArrayList(col.Values);
+						values.Sort();
 
 						//build filter based off of the values
 						if(col.Operator.StartsWith(">"))
-							filter += col.ColumnName +" "+ col.Operator +" "+ col.Values[0].ToString();
+							filter += col.ColumnName +" "+ col.Operator +" "+ values[0].ToString();
 						else if(col.Operator.StartsWith("<"))
-							filter += col.ColumnName +" "+ col.Operator +" "+  col.Values[col.Values.Count-1].ToString();
+							filter += col.ColumnName +" "+ col.Operator +" "+  values[values.Count-1].ToString();
 						else if(col.Operator.Equals("==") || col.Operator.StartsWith("!"))
 						{
 							// Equality and "!" operators cannot collapse to one bound, so each
 							// value becomes its own clause joined by OR.
-							filter += col.ColumnName +" "+ col.Operator +" "+ col.Values[0].ToString();
-							for(int i=1;i<col.Values.Count;i++)
-								filter += " || "+ col.ColumnName +" "+ col.Operator +" "+ col.Values[i].ToString();
+							filter += col.ColumnName +" "+ col.Operator +" "+ values[0].ToString();
+							for(int i=1;i<values.Count;i++)
+								filter += " || "+ col.ColumnName +" "+ col.Operator +" "+ values[i].ToString();
 						}
 
 						// A column whose operator matches no branch adds nothing, but if it is

@@ -90,7 +90,7 @@ namespace Zalbetia
 
             if (pvalPermNum > 0) // generate p value if desired
             {
-                trainOutput.PValue = generatePvalue(trainOutput, pvalPermNum);
+                trainOutput.PValue = generatePvalue(trainOutput, pvalPermNum, false);
             }
 
             results.Training = trainOutput;
@@ -115,7 +115,7 @@ namespace Zalbetia
 
             if (pvalPermNum > 0) // generate p value if desired
             {
-                testOutput.PValue = generatePvalue(testOutput, pvalPermNum);
+                testOutput.PValue = generatePvalue(testOutput, pvalPermNum, true);
             }
 
             results.Testing = testOutput;
@@ -242,8 +242,10 @@ namespace Zalbetia
         /// </summary>
         /// <param name="output">Output collection of train and test sets.</param>
         /// <param name="permNum">Number of permutations to run</param>
+        /// <param name="isTest">Test data: each permutation is classified against the training
+        /// means that the output's own count used.</param>
         /// <returns>P value of permutation test</returns>
-        protected static double generatePvalue(DistanceOutput output, int permNum)
+        protected static double generatePvalue(DistanceOutput output, int permNum, bool isTest)
         {
             // Random is seeded from the clock on each call, so repeated runs give slightly
             // different p-values.
@@ -274,7 +276,8 @@ namespace Zalbetia
                 {
                     if (randCnt < clone.Columns.Count)
                     {
-                        int index = r.Next(randCnt++, clone.Columns.Count - 1);
+                        // Swaps with this column or any later one, so every order is as likely.
+                        int index = r.Next(randCnt++ - 1, clone.Columns.Count);
                         DistanceOutput.DistanceColumn rand = (DistanceOutput.DistanceColumn)clone.Columns[index];
                         double temp = 0;
                         temp = dc.ModDataSum;
@@ -312,8 +315,16 @@ namespace Zalbetia
                 clone.Mean1 = clone.Mean1 / (clone.NumColumns1 - clone.NumMissing1);
 		        clone.Mean2 = clone.Mean2 / (clone.NumColumns2 - clone.NumMissing2);
 
-
-                fillTrainOutput(clone);
+                if (isTest)
+                {
+                    clone.Mean1 = output.Mean1;
+                    clone.Mean2 = output.Mean2;
+                    fillTestOutput(clone);
+                }
+                else
+                {
+                    fillTrainOutput(clone);
+                }
 
                 // Only strictly fewer misclassifications than the real labels count. Example: 12
                 // such permutations out of 1000 give 0.012.
@@ -652,6 +663,11 @@ namespace Zalbetia
 			double std2 = 0;
 			foreach(DistanceOutput.DistanceColumn dc in output.Columns)
 			{
+				// Columns with no data are left out, as they are from the means.
+				if(double.IsNaN(dc.ModDataSum))
+				{
+					continue;
+				}
 				if(dc.RealGroup == 1)
 				{
 					std1 += Math.Pow(dc.ModDataSum - output.Mean1, 2);

@@ -64,13 +64,13 @@ namespace Zalbetia
 			}
 
             /// <summary>
-            /// AssignedGroup is not copied and starts at 0, so a copy has to be reclassified before
-            /// its flags mean anything.
+            /// Copies every field, AssignedGroup included, so the copy keeps its flags.
             /// </summary>
             public DistanceColumn(DistanceColumn cloneMe)
             {
                 this.Descriptor = cloneMe.Descriptor;
                 this.RealGroup = cloneMe.RealGroup;
+                this.AssignedGroup = cloneMe.AssignedGroup;
                 this.Name = cloneMe.Name;
                 this.ModDataSum = cloneMe.ModDataSum;
                 this.ModMean1 = cloneMe.ModMean1;

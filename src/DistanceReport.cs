@@ -272,9 +272,10 @@ namespace Zalbetia
 			{
 				tableData.Clear ();
 			}
+			// Closed in the finally below, on failure as well.
+			FileStream		fileStr = null;
 			try
 			{
-				FileStream		fileStr = null;
 				StreamWriter	printStr = null;
 				try
 				{
@@ -485,6 +486,13 @@ namespace Zalbetia
 				// The stack trace is folded into the message because the original exception is not
 				// kept as an inner exception.
 				throw new Exception(e.Message+e.StackTrace+"\n  Failed to write the file `"+fileName+"'!");
+			}
+			finally
+			{
+				if (fileStr != null)
+				{
+					fileStr.Close();
+				}
 			}
 		}
 

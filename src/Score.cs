@@ -77,7 +77,8 @@ namespace Zalbetia
 			char delim;
 			string line;
 			string [] split;
-			FileStream fs;
+			// Closed in the finally below, on failure as well.
+			FileStream fs = null;
 			StreamReader sr;
 
 			try
@@ -196,6 +197,13 @@ namespace Zalbetia
 				// this file context appended.
 				throw new System.Exception(exc.Message + "\n  Failed to load a " + this.GetType().ToString() + " from the file `" + fileName + "'!");
 			}
+			finally
+			{
+				if (fs != null)
+				{
+					fs.Close();
+				}
+			}
 
 			// Trim runs only after a successful read; on failure the exception skips it.
 			Trim();
@@ -209,9 +217,10 @@ namespace Zalbetia
 		/// <param name="delim"></param>
 		public override void Save(string fileName, string delim)
 		{
+			// Closed in the finally below, on failure as well.
+			FileStream fs = null;
 			try
 			{
-				FileStream fs;
 				try
 				{
 					// FileMode.Create truncates any existing file, so earlier contents are lost
@@ -263,9 +272,14 @@ namespace Zalbetia
 			}
 			catch(Exception exc)
 			{
-				// Streams are not closed when a write throws, so the file may stay locked until
-				// collected.
 				throw new System.Exception(exc.Message + "\n  Failed to write " + this.GetType().ToString() + " `" + this.name + "' to the file `" + fileName + "'!");
+			}
+			finally
+			{
+				if (fs != null)
+				{
+					fs.Close();
+				}
 			}
 		}
 		

@@ -119,10 +119,9 @@ namespace Zalbetia
 							}
 						}
 					}
-					// With A or B zero the matching log term becomes 0 * log(x/0), which evaluates
-					// to NaN in double arithmetic, and the whole score is NaN.
-					double scoreValue = 2 * (aPlus + bPlus) * Math.Log((cPlus + dPlus)/(aPlus + bPlus)) -
-						2 * (aPlus * Math.Log(cPlus/aPlus) + bPlus * Math.Log(dPlus/bPlus));
+					// A term whose count is zero is 0, its limit, where 0 * log(x/0) would give NaN.
+					double scoreValue = 2 * (aPlus + bPlus == 0 ? 0 : (aPlus + bPlus) * Math.Log((cPlus + dPlus)/(aPlus + bPlus))) -
+						2 * ((aPlus == 0 ? 0 : aPlus * Math.Log(cPlus/aPlus)) + (bPlus == 0 ? 0 : bPlus * Math.Log(dPlus/bPlus)));
 					this.SetDataPoint(r, 0, scoreValue);
 					// Upper-tail chi-square probability with one degree of freedom.
 					this.SetDataPoint(r, 1, Rfunctions.pchisq(scoreValue, 1, false, false));

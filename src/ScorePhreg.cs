@@ -77,6 +77,9 @@ namespace Zalbetia
 					double elm = this.Elm( sValues, timediffs, censors);
 					double chiSquare = this.chisq(sValues, timediffs, censors);
 					double pval = this.pchisq(chiSquare);
+					this.SetDataPoint(row, 0, elm);
+					this.SetDataPoint(row, 1, chiSquare);
+					this.SetDataPoint(row, 2, pval);
 				}
 			}
 			catch(Exception ex)

@@ -82,9 +82,8 @@ namespace Zalbetia
 					//Putting both data and metadata in one container
 					for ( int j=0; j < dataset.NumCols; j++)
 					{
-						// Absolute values are ranked, so a negative and a positive reading of the
-						// same size tie.
-						double d = Math.Abs((double) dataset.GetDataPoint(i,j));
+						// Values are ranked as they are, negative ones below positive ones.
+						double d = (double) dataset.GetDataPoint(i,j);
                         int g = grouping.GetGroup(dataset.GetColumnName(j));
 						if(!Double.IsNaN(d))
 						{

@@ -109,6 +109,8 @@ namespace Zalbetia {
 			ArrayList thisScore = new ArrayList();
 			ArrayList thisGroup = new ArrayList();
 
+			// Closed in the finally below, on failure as well.
+			System.IO.FileStream fScore = null;
 			//open the file and decide on what type of delimiter is used
 			try
 			{
@@ -117,7 +119,6 @@ namespace Zalbetia {
 				string[] words;
 				int pos;
 				
-				System.IO.FileStream fScore;
 				try
 				{
 					fScore = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
@@ -195,6 +196,13 @@ namespace Zalbetia {
 			{
 				throw new Exception(e.Message + "\n  Failed to load Score and Group from the file `"
 					+ fileName + "'!");
+			}
+			finally
+			{
+				if (fScore != null)
+				{
+					fScore.Close();
+				}
 			}
 				
 			//now do the hard part... comes from RocDemo(truth(thisGroup),data(thisScore)
@@ -358,8 +366,8 @@ namespace Zalbetia {
 					throw new Exception("\n  Cannot copy itself over itself!");
 				}
 			
-				sens.Clear();
-				spec.Clear();
+				sens = new ArrayList();
+				spec = new ArrayList();
 				markerLabel = "Blank";
 				caseLabel = "Blank";
 				area = 0.0;
@@ -367,8 +375,8 @@ namespace Zalbetia {
 				markerLabel = cloneMe.MarkerLabel;
 				caseLabel = cloneMe.CaseLabel;
 				area = cloneMe.Area;
-				// As in the copy constructor, the lists are shared with cloneMe; the clears above
-				// therefore empty only the lists this object held before.
+				// As in the copy constructor, the lists are shared with cloneMe. The lists held
+				// before are dropped above, not cleared, since they may be cloneMe's own.
 				sens = cloneMe.Sensitivity;
 				spec = cloneMe.Specificity;
 			}
@@ -430,10 +438,10 @@ namespace Zalbetia {
 				if(double.IsNaN((double)x[i]) || double.IsNaN((double)y[i]) ||
 					(double)x[i]<a || (double)x[i]>b)
 				{
-					// After RemoveAt the next element shifts into index i and is not tested in
-					// this pass.
+					// After RemoveAt the next element shifts into index i, so i is tested again.
 					x.RemoveAt(i);
 					y.RemoveAt(i);
+					i--;
 				}
 			}
 			

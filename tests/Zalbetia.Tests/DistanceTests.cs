@@ -85,6 +85,28 @@ namespace Zalbetia.Tests
 		}
 
 		[Fact]
+		public void SingleClassTestPermutationsKeepTheTrainingMeans()
+		{
+			DataSet ds = Data();
+			ScoreTTest t = new ScoreTTest();
+			t.GenerateScores(ds, Groups());
+			Score scr = new Score();
+			scr.Merge(t);
+			CriteriaSet cs = new CriteriaSet();
+			cs.Pass = "numPass >= 1";
+			cs.AddCriteria("prob_t", "<=", 1);
+			FilteredScore fs = new FilteredScore(scr, cs);
+			fs.EvalFunction("tvalue");
+			DataGrouping two = TestData.Grouping("two", 0, "A1", "A2", "A3", "A4", "B1", "B2", "B3", "B4");
+			DistanceResult result = Distance.DoDistance(ds, Groups(), fs, ds, two, 20);
+			// Every column stands nearer the group 1 mean, and no relabelling of one class changes that.
+			Assert.Equal(8, result.Testing.NumFlagged);
+			Assert.Equal(0, result.Testing.PValue);
+			// A copy keeps each column's assigned group, and so its flag.
+			Assert.DoesNotContain(new DistanceOutput(result.Training).Columns.Cast<DistanceOutput.DistanceColumn>(), c => c.Flag);
+		}
+
+		[Fact]
 		public void MissedColumnsFileLoadsForTheChart()
 		{
 			DataGrouping dg = Groups();

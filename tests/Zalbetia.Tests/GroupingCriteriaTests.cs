@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -128,6 +130,17 @@ namespace Zalbetia.Tests
 			ListViewItem longer = new ListViewItem(new[] { "B", "2" });
 			Assert.Equal(0, comparer.Compare(shorter, longer));
 			Assert.Equal(0, comparer.Compare(longer, shorter));
+		}
+			[Fact]
+		public void LoadedManagersTakeTopNFromTheNameAndReleaseTheirFiles()
+		{
+			string path = TestData.Write("m.txt", "top7", "", "", "", "numPass", "", "tvalue prob_t", "", "prob_t ASC NaN", "----");
+			TopNManager cm = Assert.IsType<TopNManager>(Assert.Single(CriteriaManager.MultiLoad(path)));
+			Assert.Equal(7, cm.MaxN);
+
+			path = TestData.Write("c.txt", "prob_t < x");
+			Assert.ThrowsAny<Exception>(() => new CriteriaSet().Load(path));
+			File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 		}
 	}
 }

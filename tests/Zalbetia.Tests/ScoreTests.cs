@@ -85,5 +85,23 @@ namespace Zalbetia.Tests
 			Assert.Equal(0.5, scores.GetDataPoint(0, 2));
 			Assert.Equal(10, scores.GetDataPoint(0, 0));
 		}
+			[Fact]
+		public void WilcoxonRanksNegativeValuesBelowPositiveOnes()
+		{
+			ScoreWilcoxon w = new ScoreWilcoxon();
+			w.GenerateScores(Data("-4\t-3\t-2\t-1\t1\t2\t3\t4\t0", "1\t2\t3\t4\t5\t6\t7\t8\t0"), Groups());
+			Assert.Equal(w.GetDataPoint(1, 0), w.GetDataPoint(0, 0));
+			Assert.Equal(w.GetDataPoint(1, 1), w.GetDataPoint(0, 1));
+		}
+			[Fact]
+		public void LikelihoodRatioOfEventsInOneClassIsANumber()
+		{
+			InformationSet times = new InformationSet(TestData.Write("t.txt", "name\tid\ttimediff\tflag",
+				"A1\t0\t2\t1", "A2\t1\t3\t1", "A3\t2\t4\t0", "A4\t3\t5\t0", "B1\t4\t6\t0", "B2\t5\t7\t0", "B3\t6\t8\t0", "B4\t7\t9\t0", "N\t8\t1\t0"));
+			ScoreLikelihoodRatio lr = new ScoreLikelihoodRatio();
+			lr.GenerateScores(Data("0\t0\t0\t0\t1\t1\t1\t1\t1"), times);
+			// Both events fall on zero values: 2 * 2 * ln(45 / 2) - 2 * 2 * ln(14 / 2), and 0 for B.
+			Assert.Equal(4 * Math.Log(22.5 / 7), lr.GetDataPoint(0, 0), 10);
+		}
 	}
 }
