@@ -212,8 +212,8 @@ namespace Zalbetia
 
 			try
 			{
-				// The id is stored before the duplicate check, so a duplicate id still leaves an
-				// extra entry in rowIds.
+				// The id is stored before the duplicate check, and taken back out when it is a
+				// duplicate.
 				currentrowIndex = rowIds.Add(id);
 				
 				try
@@ -222,6 +222,7 @@ namespace Zalbetia
 				}
 				catch
 				{
+					rowIds.RemoveAt(currentrowIndex);
 					throw new Exception("\n  Duplicate id when trying to add the row `"+id+"' to "+
 						this.GetType().ToString()+" `"+name+"'!");
 				}
@@ -303,6 +304,8 @@ namespace Zalbetia
 			}
 			catch(Exception e)
 			{
+				// Rows removed before the failure keep the id map in step.
+				RebuildRowIndices();
 				throw new Exception(e.Message+"\n  Failure when trying to remove rows in "+
 					this.GetType().ToString()+" `"+this.name+"'!");
 			}
@@ -643,13 +646,14 @@ namespace Zalbetia
 			if(fileName==null || fileName=="") throw new Exception("\n  The file `"+fileName+"' does not exist\n");
 			
 			ArrayList header = new ArrayList();
+			// Closed in the finally below, on failure as well.
+			FileStream fs = null;
 			
 			try
 			{
 				string line;				
 				char[] delims = {(char)9, ' '};
 				
-				FileStream fs;
 				StreamReader sr;
 				
 				try
@@ -679,6 +683,13 @@ namespace Zalbetia
 			catch(Exception e)
 			{
 				throw new Exception(e.Message+"\n  Failed to load the header from file `"+fileName+"'!");
+			}
+			finally
+			{
+				if (fs != null)
+				{
+					fs.Close();
+				}
 			}
 
 			return header;

@@ -500,9 +500,9 @@ namespace Zalbetia
 				i++;			
 			}
 
-			// The name map is not rebuilt after this, so the lookups by name then point to the old
-			// positions.
+			// The name map is rebuilt, so lookups by name follow the new positions.
 			columns = sorted;
+			RebuildColumnIndices();
 			} catch {}
 		}//randomize
 
@@ -529,6 +529,8 @@ namespace Zalbetia
 		public void Load(String fileName, DataSet dataset)
 		{
 			name = "none";
+			// Closed in the finally below, on failure as well.
+			FileStream stream = null;
 			try 
 			{
 				// Clear runs before any file checks, so a failed load leaves this grouping empty.
@@ -544,7 +546,6 @@ namespace Zalbetia
 				else
 				{
 					// Open the file for reading (this will throw an exception if file does not exist).
-					FileStream stream;
 					try 
 					{ 
 						stream = new FileStream( fileName, FileMode.Open, FileAccess.Read, FileShare.None );
@@ -603,6 +604,13 @@ namespace Zalbetia
 			catch (Exception exception) 
 			{
 				throw(new Exception(exception.Message+"\n  Failed to read a "+this.GetType().ToString()+" from the file `"+fileName+"'!" ));
+			}
+			finally
+			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
 			}
 		}//Load
 

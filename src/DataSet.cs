@@ -142,9 +142,11 @@ public class DataSet : DataContainer, IDataSet {
 	}
 
 	public override void Filter(ArrayList rowList) {
-		// An empty keep list removes every row while the columns stay.
+		// An empty keep list removes every row while the columns, and their value lists, stay.
 		if (rowList.Count == 0) {
-			data.Clear();
+			foreach (ArrayList column in data) {
+				column.Clear();
+			}
 			rowIds.Clear();
 			rowIndices.Clear();
 			rowNames.Clear();
@@ -448,8 +450,8 @@ public class DataSet : DataContainer, IDataSet {
 				result.SetDataPoint(row, 2, grpAllMean);
 			}
 		} catch (Exception e) {
-			// On failure this data set is cleared, not the result being built.
-			Clear();
+			// On failure the partial result is cleared; this data set keeps its data.
+			result.Clear();
 			throw new Exception(e.Message + "\n  Data percentage generation failed with " + GetType().ToString() + " `" + Name + "'!");
 		}
 		
@@ -642,6 +644,10 @@ public class DataSet : DataContainer, IDataSet {
 			string ccc = "--";
 			for (int col=0; col<NumCols; col++) {
 				int group = grouping.GetGroup(GetColumnName(col));
+				// Group-0 columns are left out here as in the data rows below.
+				if (group == 0) {
+					continue;
+				}
 				colname = GetColumnName(col).PadRight(maxColNameLength, '-');
 				outWriter.Write(delim + colname);
 				if (group == 1) {
@@ -662,8 +668,7 @@ public class DataSet : DataContainer, IDataSet {
 				// The id follows the name after the "--" separator instead of the delimiter.
 				outWriter.Write(ccc+GetRowId(row));
 				for (int col=0; col<NumCols; col++) {
-					// Columns whose group is 0 are written to the header but their values are left
-					// out of the data rows.
+					// Columns whose group is 0 are left out of the data rows, as of the header.
 					if (grouping.GetGroup((string) colNames[col]) != 0) {
 						double value = GetDataPoint(row, col);
 						if (double.IsNaN(value)) {

@@ -261,16 +261,18 @@ namespace Zalbetia
 			int pinfoRowIndex;
 			foreach(int id in columnMapping.GetRowIds())
 			{
-				retVal.AddRow(id);
-				retVal.SetDataPoint(id, retVal.GetColIndexFromName("pat_id"), columnMapping.GetDataPoint(id, columnMapping.GetColIndexFromName("pat_id")));
-				retVal.SetDataPoint(id, retVal.GetColIndexFromName("obs_id"), columnMapping.GetDataPoint(id, 0));
+				// Cells are read and written at the rows that hold the id, not at the id itself.
+				int row = retVal.AddRow(id);
+				int mapRow = columnMapping.GetRowIndexFromId(id);
+				retVal.SetDataPoint(row, retVal.GetColIndexFromName("pat_id"), columnMapping.GetDataPoint(mapRow, columnMapping.GetColIndexFromName("pat_id")));
+				retVal.SetDataPoint(row, retVal.GetColIndexFromName("obs_id"), columnMapping.GetDataPoint(mapRow, 0));
 
 				// The mapping's pat_id must exist as a row id in patientInfo, otherwise the lookup
 				// fails for this row.
-				pinfoRowIndex = patientInfo.GetRowIndexFromId(retVal.GetDataPoint(id, retVal.GetColIndexFromName("pat_id")));
+				pinfoRowIndex = patientInfo.GetRowIndexFromId(retVal.GetDataPoint(row, retVal.GetColIndexFromName("pat_id")));
 				for(int i=0; i<patientInfo.NumCols; i++)
 				{
-					retVal.SetDataPoint(id, retVal.GetColIndexFromName(patientInfo.GetColumnName(i)), patientInfo.GetDataPoint(pinfoRowIndex, i));
+					retVal.SetDataPoint(row, retVal.GetColIndexFromName(patientInfo.GetColumnName(i)), patientInfo.GetDataPoint(pinfoRowIndex, i));
 				}
 			}
 

@@ -52,7 +52,8 @@ namespace Zalbetia {
 			char delim;
 			string line;
 			string[] items;
-			FileStream fileStream;
+			// Closed in the finally below, on failure as well.
+			FileStream fileStream = null;
 			StreamReader reader;
 			char[] charDelim;
 			int row;
@@ -108,8 +109,8 @@ namespace Zalbetia {
 					// The row is added before its values are checked, so a later failure leaves a
 					// partly filled set.
 					AddRow(row);
-					// Check for a mismatch between the row and the number of columns
-					if (this.NumCols != items.Length) {
+					// A short row is padded with NaN; a long one is refused below.
+					if (this.NumCols > items.Length) {
 						items2 = new string[this.NumCols];
 						for (j = 0; j < this.NumCols; j++) {
 							if (j < items.Length) {
@@ -145,6 +146,11 @@ namespace Zalbetia {
 				errFilenameMsg = new string[6] {err.Message, "\n  Failed to load a ", this.GetType().ToString(),
 					" from the file `", fileName, "'!"};
 				throw new Exception(String.Concat(errFilenameMsg)); 
+			}
+			finally {
+				if (fileStream != null) {
+					fileStream.Close();
+				}
 			}
 		}
 

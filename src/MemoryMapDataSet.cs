@@ -202,8 +202,11 @@ namespace Zalbetia
 		rowIndices2 = new SortedList(cloneMe.rowIndices2);
 
 		rowPositions = new ArrayList(cloneMe.rowPositions);
+		bufferSize = cloneMe.bufferSize;
+		bufferIds = new SortedList(bufferSize);
+		bufferData = new ArrayList(bufferSize);
 		// The clone shares the same path but opens its own stream, so the two instances seek
-		// independently; the buffer is left unallocated here.
+		// independently; its buffer starts empty.
 		fileStream = new FileStream(cloneMe.path, FileMode.Open, FileAccess.Read, FileShare.Read, 8);
 		streamReader = new StreamReader(fileStream);
 
@@ -590,9 +593,10 @@ namespace Zalbetia
 				{ReadLine(rowIndex, bufferSize);}
 				if (!bufferIds.ContainsKey(rowIds[rowIndex]))
 				{ReadLine(rowIndex);}
-				// Buffer slot is the row index modulo bufferSize, so with a size of 20, rows 3 and
-				// 23 share slot 3 and evict each other.
-				return (double)((ArrayList)bufferData[rowIndex % bufferSize])[colIndex];
+				// Buffer slot is the row index modulo bufferSize when read, so with a size of 20,
+				// rows 3 and 23 share slot 3 and evict each other. The slot is looked up by id, as
+				// indices shift when rows are removed.
+				return (double)((ArrayList)bufferData[(int)bufferIds[rowIds[rowIndex]]])[colIndex];
 			}
 			catch(Exception e)
 			{throw(new Exception(e.Message + "\n  Failure when trying to access an object at row index `" + rowIndex + "' and column index `" + colIndex + "' in " + GetType().ToString() + " `" + name + "'!"));}
@@ -628,6 +632,10 @@ namespace Zalbetia
 			for (int n = 0; n < numRows && rowIndex < rowIds.Count; n++)
 			{
 				buffIndex = rowIndex % bufferSize;
+				// Each row is read at its own position; rows removed by Filter or RemoveRows leave
+				// gaps between the file lines.
+				fileStream.Seek((long)(rowPositions[rowIndex]), SeekOrigin.Begin);
+				streamReader.DiscardBufferedData();
 
 				// clear the value associated with this buffer index
 				if (bufferIds.ContainsValue(buffIndex))
@@ -695,12 +703,12 @@ namespace Zalbetia
 
 
 
-			// The header line is copied as is, so output columns keep the input names even when
-			// the output delimiter differs.
+			// The header line keeps the input names, joined with the output delimiter as the rows
+			// are.
 			this.fileStream.Seek(0, SeekOrigin.Begin);
 			this.streamReader.DiscardBufferedData();
 			string line = streamReader.ReadLine();
-			sw.Write(line);
+			sw.Write(line.Replace(delim, del));
 			foreach(long pos in rowPositions)
 			{
 				sw.WriteLine();
@@ -716,7 +724,8 @@ namespace Zalbetia
 
 				for (int i = 2; i < tokens.Length; i++)
 				{
-					double parsed = double.Parse(tokens[i]);
+					// "." marks a missing value, as in the constructor.
+					double parsed = tokens[i] == "." ? double.NaN : double.Parse(tokens[i]);
 					// Zero is written unchanged rather than becoming negative infinity; negatives
 					// abort the whole transform.
 					if (parsed > 0)

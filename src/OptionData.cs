@@ -296,8 +296,10 @@ namespace Zalbetia
         toBeLoaded.Close();
 
       }
-      catch
-      {}
+      catch (Exception e)
+      {
+        throw new Exception(e.Message+"\n  Failed to load the options from the file `"+path+"'!");
+      }
     }
 
     // Function to save OPT file
@@ -366,8 +368,10 @@ namespace Zalbetia
         myWriter.Close();
         toBeSaved.Close();
       }
-      catch
-      {}
+      catch (Exception e)
+      {
+        throw new Exception(e.Message+"\n  Failed to save the options to the file `"+path+"'!");
+      }
     }
   }
 }

@@ -573,8 +573,15 @@ namespace Zalbetia
 			fd.Filter = "Option files (*.opt)|*.opt|All files (*.*)|*.*";
 			if (workingDir != null)
 				fd.InitialDirectory = workingDir;
-			if (fd.ShowDialog() == DialogResult.OK)
-				LoadOptions(fd.FileName);
+			try
+			{
+				if (fd.ShowDialog() == DialogResult.OK)
+					LoadOptions(fd.FileName);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 
 		private void buttonSave_Click(object sender, System.EventArgs e)
@@ -586,8 +593,15 @@ namespace Zalbetia
 			fd.AddExtension = true;
 			if (workingDir != null)
 				fd.InitialDirectory = workingDir;
-			if (fd.ShowDialog() == DialogResult.OK)
-				SaveOptions(fd.FileName);
+			try
+			{
+				if (fd.ShowDialog() == DialogResult.OK)
+					SaveOptions(fd.FileName);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 	}
 }

@@ -144,5 +144,58 @@ namespace Zalbetia.Tests
 			Assert.Contains("x\tPearson\t1\t1\t1\t", summary);
 			Assert.Contains("\t-1\t1\t1\t1\t1\tNaN", summary);
 		}
+			[Fact]
+		public void RowsStayInStepWhenAChangeFails()
+		{
+			Score s = new Score();
+			s.AddColumn("x");
+			s.AddRow(1);
+			s.AddRow(2);
+			s.AddRow(3);
+			Assert.ThrowsAny<Exception>(() => s.AddRow(2));
+			Assert.Equal(3, s.NumRows);
+			Assert.ThrowsAny<Exception>(() => s.RemoveRows(new System.Collections.ArrayList { 1, 99 }));
+			Assert.Equal(1, s.GetRowIndexFromId(3));
+
+			DataSet ds = new DataSet(TestData.Write("d.txt", lines));
+			Assert.ThrowsAny<Exception>(() => ds.GeneratePercentage(TestData.Grouping("ab", 1, "A", "B")));
+			Assert.Equal(8, ds.GetDataPoint(3, 0));
+			ds.Filter(new System.Collections.ArrayList());
+			ds.AddRow(9, "z");
+			Assert.True(double.IsNaN(ds.GetDataPoint(0, 3)));
+		}
+
+		[Fact]
+		public void MemoryMapCopiesReadAndLogsReopen()
+		{
+			string csv = TestData.Write("d.csv", Array.ConvertAll(lines, l => l.Replace('\t', ',')));
+			MemoryMapDataSet mm = new MemoryMapDataSet(csv);
+			Assert.Equal(7, new MemoryMapDataSet(mm).GetDataPoint(2, 1));
+			IDataSet logged = mm.Log(csv.Replace("d.csv", "d_log2.txt"), 2);
+			Assert.Equal(3, logged.GetDataPoint(3, 0), 10);
+			Assert.True(double.IsNaN(logged.GetDataPoint(1, 1)));
+		}
+
+		[Fact]
+		public void GroupingsAndInfoSetsKeepTheirColumns()
+		{
+			DataGrouping dg = TestData.Grouping("ab", 2, "A", "B", "C", "D");
+			dg.RandomizeOrder();
+			Assert.Equal(new[] { 1, 1, 2, 2 }, new[] { dg.GetGroup("A"), dg.GetGroup("B"), dg.GetGroup("C"), dg.GetGroup("D") });
+
+			string path = TestData.Write("d.txt", lines);
+			DataGrouping some = TestData.Grouping("some", 1, "A", "B", "C");
+			some.Add("D", "none", 0);
+			string eisen = TestData.NewFolder() + "e.txt";
+			new DataSet(path).SaveEisens(eisen, some);
+			string[] saved = File.ReadAllLines(eisen);
+			Assert.Equal(saved[0].Split('\t').Length, saved[1].Split('\t').Length);
+
+			Assert.ThrowsAny<Exception>(() => new InformationSet(TestData.Write("i.txt", "name\tid\ttype", "A\t0\tcase\textra")));
+
+			ProjectData.DataSetInfo dsi = new ProjectData.DataSetInfo();
+			dsi.LoggedData = new DataSet(path);
+			Assert.False(new ProjectData.DataSetInfo(dsi).HasRaw);
+		}
 	}
 }

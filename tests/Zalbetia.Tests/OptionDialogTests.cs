@@ -32,5 +32,13 @@ namespace Zalbetia.Tests
 			foreach (System.Reflection.PropertyInfo p in typeof(OptionData).GetProperties())
 				Assert.Equal(p.GetValue(shown, null), p.GetValue(opt, null));
 		}
+			[Fact]
+		public void FailedSaveOrLoadIsReported()
+		{
+			string folder = TestData.NewFolder();
+			Assert.ThrowsAny<System.Exception>(() => new OptionData().Save(folder + "missing/my.opt"));
+			string path = TestData.Write("cut.opt", "Auto load logged data : True");
+			Assert.ThrowsAny<System.Exception>(() => new OptionData(path));
+		}
 	}
 }
