@@ -303,6 +303,9 @@ namespace Zalbetia
                     g1.Intersect(g2);
 
                     g.FillRegion(Brushes.Purple, g1);
+                    gpath.Dispose();
+                    g1.Dispose();
+                    g2.Dispose();
                 }
 
                 Font font = new Font("Times New Roman", labelFontSize);
@@ -379,9 +382,19 @@ namespace Zalbetia
                     float tw = CalculateTextWidth(g, s, ftn);
 
                     g.DrawString(s, ftn, Brushes.Black, realToAbs(i) - tw / 2, abc + (tickFontSize / 2));
+                    ftn.Dispose();
                 }
+                font.Dispose();
             }   
-            
+
+            // The images and brushes are made anew on each paint, and released here.
+            blueBrush.Dispose();
+            redBrush.Dispose();
+            greenBrush.Dispose();
+            blueBall.Dispose();
+            greenBall.Dispose();
+            redBall.Dispose();
+            wb.Dispose();
 
         }
 
@@ -413,6 +426,8 @@ namespace Zalbetia
             drawingPanel_Paint(this, new System.Windows.Forms.PaintEventArgs(g, new Rectangle(0, 0, width, height)) );                      
 
             bmp.Save(path, ImageFormat.Png);
+            g.Dispose();
+            bmp.Dispose();
 
             drawingWidth = drawingPanel.Width;
             drawingHeight = drawingPanel.Height;

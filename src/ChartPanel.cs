@@ -114,6 +114,9 @@ namespace Zalbetia
 			clientArea.ReleaseHdc(clientDC);
 			memoryArea.ReleaseHdc(memoryDC); 
 			memoryImage.Save(imgName,System.Drawing.Imaging.ImageFormat.Png);
+			memoryArea.Dispose();
+			memoryImage.Dispose();
+			clientArea.Dispose();
 		}
 
 		/* Chart is NOT rendered here. */
@@ -199,6 +202,7 @@ namespace Zalbetia
 			}
 			g.DrawLine(Pens.Black,x0,x1);
 			g.DrawLine(Pens.Black,x0,y0);
+			font1.Dispose();
 
 			if(title != null && title != "")
 			{
@@ -209,6 +213,8 @@ namespace Zalbetia
 				StringFormat format = new StringFormat();
 				format.Alignment = StringAlignment.Center;
 				g.DrawString(title,font,Brushes.Black,r,format);
+				font.Dispose();
+				format.Dispose();
 			}
 
 		}

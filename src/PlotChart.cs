@@ -309,9 +309,22 @@ namespace Zalbetia
 				{
 					pts[i] = realToGraph(pc.points[i].X, pc.points[i].Y);
 				}
-				// DrawLines needs at least two points, so a series with fewer than two makes the
-				// paint throw.
-				g.DrawLines(new Pen(pc.color), pts);
+				// DrawLines needs at least two points, so a series with fewer has no line.
+				if (pts.Length > 1)
+				{
+					using (Pen pen = new Pen(pc.color))
+					{
+						g.DrawLines(pen, pts);
+					}
+				}
+			}
+
+			// Ticks need a step and a font size; a default chart, with both 0, has none.
+			if (tickStep <= 0 || tickFontSize <= 0)
+			{
+				axisFont.Dispose();
+				format.Dispose();
+				return;
 			}
 
 			// Draw ticks on axes.
@@ -321,8 +334,7 @@ namespace Zalbetia
 			String label = tickMin + "";
 			g.DrawString(label, tickFont, Brushes.Black, realToGraph(tickMin, -tickLineWidth), format);
 			float i2 = tickMin + tickStep;
-			// A tickStep of zero or less with tickMax >= tickMin never ends this loop. The same
-			// values serve as ticks on both axes.
+			// The same values serve as ticks on both axes.
 			while (i2 <= tickMax) 
 			{
 				g.DrawLine(Pens.Black, realToGraph(i2, 0), realToGraph(i2, -tickLineWidth));
@@ -339,6 +351,9 @@ namespace Zalbetia
 					realToGraph(-tickLineWidth, i2+tickLineWidth*2), format); // Tick on y axis.
 				i2 = i2 + tickStep;
 			}
+			tickFont.Dispose();
+			axisFont.Dispose();
+			format.Dispose();
 		}
 
 		private PointF realToGraph(float x, float y) 
@@ -346,13 +361,13 @@ namespace Zalbetia
 			// Maps data coordinates to pixels, keeping a margin of width*horizOffset on each side.
 			// With width 500, horizOffset 0.1, minX 0 and maxX 10, x = 5 gives 5*400/10 + 50 =
 			// 250.
+			// When all points share one X or one Y, that range counts as 1 wide.
 			float transX = (float)(((x - minX)*(width - 2f*width*horizOffset)/
-				(maxX - minX)) + (width*horizOffset));
+				(maxX > minX ? maxX - minX : 1f)) + (width*horizOffset));
 			// Y is flipped because screen y grows downward, so minY lands at height*(1-vertOffset)
-			// and maxY at height*vertOffset. When all points share one X or one Y, the divisor is
-			// zero and the result is infinite or NaN.
+			// and maxY at height*vertOffset.
 			float transY = (float)(height - ((y - minY)*(height - 2f*height*vertOffset)/
-				(maxY - minY)) - height*vertOffset);
+				(maxY > minY ? maxY - minY : 1f)) - height*vertOffset);
 			return new PointF(transX, transY);
 		}
 

@@ -352,6 +352,8 @@ namespace Zalbetia
 				catch
 				{
 					MessageBox.Show("Enter a decimal value between 0 and 1\nfor Y-axis scale","Error");
+					// The dialog stays open for a valid step.
+					this.DialogResult = DialogResult.None;
 					return;
 				}
 				// A Y step outside (0, 1] is replaced with 0.1 instead of being rejected.
@@ -370,6 +372,7 @@ namespace Zalbetia
 					catch
 					{
 						MessageBox.Show("Enter a whole number integer value for\nX-axis scale","Error");
+						this.DialogResult = DialogResult.None;
 						return;
 					}
 					// A non-positive X step is replaced with 10.

@@ -79,9 +79,10 @@ namespace Zalbetia {
 
 		   this.MouseMove += new MouseEventHandler(evtMouseMove);
 
-         // Entering the panel clears the plot and header areas so a stale arrow and its text get
-         // repainted away.
+         // Entering or leaving the panel clears the plot and header areas so a stale arrow and its
+         // text get repainted away.
          this.MouseEnter += new EventHandler(evtMouseLeave);
+         this.MouseLeave += new EventHandler(evtMouseLeave);
          finalizeChartDimensions();
 
 		}
@@ -102,13 +103,14 @@ namespace Zalbetia {
          if (smpct.SavedRuns.Contains(currentRun))
          {
             smpct.SavedRuns.Remove(currentRun);
-            // This throws if no handler is attached to OnRunAdded.
-            OnRunAdded(this, new EventArgs(), -1 * CurrentRun);
+            if (OnRunAdded != null)
+               OnRunAdded(this, new EventArgs(), -1 * CurrentRun);
          }
          else
          {
             smpct.SavedRuns.Add(currentRun);
-            OnRunAdded(this, new EventArgs(), CurrentRun);
+            if (OnRunAdded != null)
+               OnRunAdded(this, new EventArgs(), CurrentRun);
          }
 
          // Keep SavedRuns in ascending order whatever order runs were clicked in.

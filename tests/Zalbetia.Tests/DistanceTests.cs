@@ -128,6 +128,39 @@ namespace Zalbetia.Tests
 		}
 
 		[Fact]
+		public void ClickingARunWithNoListenerSavesIt()
+		{
+			SummaryPercentages sp = Summary();
+			using (SummaryPanel panel = new SummaryPanel())
+			{
+				panel.Size = new Size(400, 300);
+				panel.SumPct = sp;
+				panel.CurrentRun = 2;
+				typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { EventArgs.Empty });
+			}
+			Assert.Contains(2, sp.SavedRuns.Cast<int>());
+		}
+
+		[Fact]
+		public void DefaultChartOfFlatSeriesIsSaved()
+		{
+			string png = TestData.NewFolder() + "plot.png";
+			using (PlotChart chart = new PlotChart())
+			{
+				chart.AddPoints(new ArrayList { new PointF(2, 5) }, Color.Red);
+				chart.AddPoints(new ArrayList { new PointF(2, 5), new PointF(2, 7) }, Color.Blue);
+				chart.SaveImage(png, 200, 100, System.Drawing.Imaging.ImageFormat.Png);
+			}
+			int blue = 0;
+			using (Bitmap bmp = new Bitmap(png))
+				for (int x = 0; x < bmp.Width; x++)
+					for (int y = 0; y < bmp.Height; y++)
+						if (bmp.GetPixel(x, y).B > 200 && bmp.GetPixel(x, y).R < 80)
+							blue++;
+			Assert.True(blue > 0);
+		}
+
+		[Fact]
 		public void SummaryChartDrawsTheTrainingLineInPercent()
 		{
 			SummaryPercentages sp = Summary();
