@@ -252,7 +252,6 @@ namespace Zalbetia
 			// 
 			// buttonOK
 			// 
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOK.Location = new System.Drawing.Point(192, 184);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new System.Drawing.Size(64, 24);
@@ -352,8 +351,6 @@ namespace Zalbetia
 				catch
 				{
 					MessageBox.Show("Enter a decimal value between 0 and 1\nfor Y-axis scale","Error");
-					// The dialog stays open for a valid step.
-					this.DialogResult = DialogResult.None;
 					return;
 				}
 				// A Y step outside (0, 1] is replaced with 0.1 instead of being rejected.
@@ -372,7 +369,6 @@ namespace Zalbetia
 					catch
 					{
 						MessageBox.Show("Enter a whole number integer value for\nX-axis scale","Error");
-						this.DialogResult = DialogResult.None;
 						return;
 					}
 					// A non-positive X step is replaced with 10.
@@ -383,7 +379,10 @@ namespace Zalbetia
 					((SummaryPanel)viewToEdit).Xscale = Xscale; 
 				}
 			}			
-			// The form is hidden instead of closed, so the same instance can be shown again.
+			// OK is the result only once both steps are valid; a bad step above returns with the
+			// dialog still open. The form is hidden instead of closed, so the same instance can be
+			// shown again.
+			this.DialogResult = DialogResult.OK;
 			this.Visible = false;
 		}
 	}

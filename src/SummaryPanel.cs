@@ -79,8 +79,8 @@ namespace Zalbetia {
 
 		   this.MouseMove += new MouseEventHandler(evtMouseMove);
 
-         // Entering or leaving the panel clears the plot and header areas so a stale arrow and its
-         // text get repainted away.
+         // Entering or leaving the panel sets no run hovered and clears the plot and header areas,
+         // so a stale arrow and its text get repainted away.
          this.MouseEnter += new EventHandler(evtMouseLeave);
          this.MouseLeave += new EventHandler(evtMouseLeave);
          finalizeChartDimensions();
@@ -89,6 +89,7 @@ namespace Zalbetia {
 
       private void evtMouseLeave(Object sender, EventArgs e)
       {
+         currentRun = 0;
          // refresh the area where you display the info text
          Invalidate(new Rectangle((int)(Width * leftOffset) - 4, (int)(Height * topOffset), (int)((1-leftOffset - rightOffset)*Width) + 10, (int)((1-topOffset - bottomOffset)*Height)));
          Invalidate(new Rectangle((int) (Width * leftOffset) - 4, (int) (Height * topOffset - 15), (int)((1-leftOffset - rightOffset) * Width) + 44,15));
