@@ -621,9 +621,6 @@ namespace Zalbetia
 			if (numRows == 1 && bufferIds.ContainsKey(rowIds[rowIndex]))
 			{return;}
 
-			fileStream.Seek((long)(rowPositions[rowIndex]), SeekOrigin.Begin);
-			streamReader.DiscardBufferedData();
-
 
 			string line;
 			string[] tokens;

@@ -144,20 +144,12 @@ namespace Zalbetia.Tests
 		[Fact]
 		public void DefaultChartOfFlatSeriesIsSaved()
 		{
-			string png = TestData.NewFolder() + "plot.png";
 			using (PlotChart chart = new PlotChart())
 			{
 				chart.AddPoints(new ArrayList { new PointF(2, 5) }, Color.Red);
 				chart.AddPoints(new ArrayList { new PointF(2, 5), new PointF(2, 7) }, Color.Blue);
-				chart.SaveImage(png, 200, 100, System.Drawing.Imaging.ImageFormat.Png);
+				Assert.True(Pixels(chart, 200, 100, c => c.B > 200 && c.R < 80) > 0);
 			}
-			int blue = 0;
-			using (Bitmap bmp = new Bitmap(png))
-				for (int x = 0; x < bmp.Width; x++)
-					for (int y = 0; y < bmp.Height; y++)
-						if (bmp.GetPixel(x, y).B > 200 && bmp.GetPixel(x, y).R < 80)
-							blue++;
-			Assert.True(blue > 0);
 		}
 
 		[Fact]
@@ -195,16 +187,21 @@ namespace Zalbetia.Tests
 
 		private static int RedPixels(RoccPanel panel)
 		{
-			string png = TestData.NewFolder() + "roc.png";
-			panel.SaveImage(png, 1024, 768, System.Drawing.Imaging.ImageFormat.Png);
+			return Pixels(panel, 1024, 768, c => c.R > 200 && c.G < 80 && c.B < 80);
+		}
+
+		/// <summary>
+		/// The pixels of the chart, saved at that size, whose colour matches.
+		/// </summary>
+		private static int Pixels(PlotChart chart, int width, int height, Func<Color, bool> match)
+		{
+			string png = TestData.NewFolder() + "plot.png";
+			chart.SaveImage(png, width, height, System.Drawing.Imaging.ImageFormat.Png);
 			int count = 0;
 			using (Bitmap bmp = new Bitmap(png))
 				for (int x = 0; x < bmp.Width; x++)
 					for (int y = 0; y < bmp.Height; y++)
-					{
-						Color c = bmp.GetPixel(x, y);
-						if (c.R > 200 && c.G < 80 && c.B < 80) count++;
-					}
+						if (match(bmp.GetPixel(x, y))) count++;
 			return count;
 		}
 
