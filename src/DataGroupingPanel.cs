@@ -790,13 +790,13 @@ namespace Zalbetia
 		private void comboBox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.deselectLists();
-			switch ((string) this.comboBoxGroups.Text)
+			switch (this.comboBoxGroups.Text)
 			{
 				case "null":
 					foreach (ListViewItem item in this.listViewNull.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;
@@ -806,7 +806,7 @@ namespace Zalbetia
 					foreach (ListViewItem item in this.listViewGrp1.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;
@@ -816,7 +816,7 @@ namespace Zalbetia
 					foreach (ListViewItem item in this.listViewGrp2.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;
@@ -826,7 +826,7 @@ namespace Zalbetia
 					foreach (ListViewItem item in this.listViewNull.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;
@@ -834,7 +834,7 @@ namespace Zalbetia
 					foreach (ListViewItem item in this.listViewGrp1.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;
@@ -842,7 +842,7 @@ namespace Zalbetia
 					foreach (ListViewItem item in this.listViewGrp2.Items)
 					{
 						if (item.SubItems[1].Text.Equals(
-							(string)this.comboBoxDescriptors.Text))
+							this.comboBoxDescriptors.Text))
 							item.Selected = true;
 						else
 							item.Selected = false;

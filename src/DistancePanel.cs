@@ -1000,14 +1000,14 @@ namespace Zalbetia
             // The node is added through Invoke on the tree's parent control so the tree is changed
             // on the UI thread; the new node hangs under the node that was selected when the run
             // began.
-            newNode = (TreeNode)((Control)tree).Parent.Invoke(new formWFCCM.AddToNode(((formWFCCM)ParentForm).AddNode), new object[] { distanceNode, percents.Name });
+            newNode = (TreeNode)tree.Parent.Invoke(new formWFCCM.AddToNode(((formWFCCM)ParentForm).AddNode), new object[] { distanceNode, percents.Name });
             newNode.Tag = percents;
 
             // This runs on the progress dialog's worker thread, so the tree is changed through
             // Invoke on the UI thread.
-            ((Control)tree).Parent.Invoke(new MethodInvoker(distanceNode.Expand));
+            tree.Parent.Invoke(new MethodInvoker(distanceNode.Expand));
             ((ProjectData.DataSetInfo)topNode.Tag).SumPcts.Add(percents);
-            ((Control)tree).Parent.Invoke(new MethodInvoker(delegate { tree.SelectedNode = newNode; }));
+            tree.Parent.Invoke(new MethodInvoker(delegate { tree.SelectedNode = newNode; }));
 			return retVal;
         }
         #endregion Private Supporting Methods

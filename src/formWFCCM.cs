@@ -931,8 +931,7 @@ namespace Zalbetia
             {
                 ProjectData.DataSetInfo ds = (ProjectData.DataSetInfo)mainTree.SelectedNode.Tag;
 
-                IDataSet d = null;
-                d = CreateIDataSet(ds.DataPath, datasetType);
+                IDataSet d = CreateIDataSet(ds.DataPath, datasetType);
 
                 try
                 {
@@ -1244,7 +1243,7 @@ namespace Zalbetia
                             {
                                 AddToNode atn = new AddToNode(AddNode);
                                 scoreNode = (TreeNode)
-                                  tn.TreeView.Parent.Invoke(atn, new object[] { (TreeNode)tn, scoresNodeText });
+                                  tn.TreeView.Parent.Invoke(atn, new object[] { tn, scoresNodeText });
                                 scoreNode.Tag = new Score();
                                 
                                 ((ProjectData.DataSetInfo)tn.Parent.Parent.Tag).Scores.Add(scoreNode.Tag);
@@ -1304,7 +1303,7 @@ namespace Zalbetia
                     if (clearSummaries)
                     {
                         AddToNode atn = new AddToNode(AddNode);
-                        scoreGenTopNode.TreeView.Parent.Invoke(atn, new object[] { (TreeNode)scoreGenTopNode, (string)(criteriaNodeText) });
+                        scoreGenTopNode.TreeView.Parent.Invoke(atn, new object[] { scoreGenTopNode, criteriaNodeText });
                     }
 
                     if (allScores.Count > 0)
@@ -1729,8 +1728,7 @@ namespace Zalbetia
                     {
                         foreach (CriteriaManager cm in dsi.CriteriaManagers)
                         {
-                            TreeNode cmNode = null;
-                            cmNode = new TreeNode(cm.Name);
+                            TreeNode cmNode = new TreeNode(cm.Name);
                             cmNode.Tag = cm;
                             criteriaNode.Nodes.Add(cmNode);
                         }
@@ -1991,7 +1989,6 @@ namespace Zalbetia
         {
             SummaryPercentages summP = (SummaryPercentages)mainTree.SelectedNode.Tag;
             ProjectData.DataSetInfo dsi = (ProjectData.DataSetInfo)mainTree.SelectedNode.Parent.Parent.Tag;
-            TreeNode curNode = mainTree.SelectedNode;
 
             FileInfo fiTemp = new FileInfo(dsi.DataPath);
             string scoreAndDistanceLocationDir = fiTemp.DirectoryName + "/" + summP.Name + "/";
@@ -2250,7 +2247,7 @@ namespace Zalbetia
             }
             foreach (TreeNode tn in mainTree.SelectedNode.Nodes)
             {
-                if (tn.Text.Equals((string)panelDataGrouping.DataGrouping.Name))
+                if (tn.Text.Equals(panelDataGrouping.DataGrouping.Name))
                 {
                     MessageBox.Show(this, "Please select a different group name!", "Group already exists!");
                     return;
@@ -2274,7 +2271,7 @@ namespace Zalbetia
         {
             foreach (TreeNode tn in mainTree.SelectedNode.Nodes)
             {
-                if (tn.Text.Equals((string)panelCriteria.CriteriaManager.Name))
+                if (tn.Text.Equals(panelCriteria.CriteriaManager.Name))
                 {
                     MessageBox.Show(this, "That name has already been used.  Please select a different name.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -3537,8 +3534,8 @@ namespace Zalbetia
             if (frmQC.ShowDialog() == DialogResult.OK)
             {
                 DoubleProgress dp = new DoubleProgress();
-                DoubleProgress.RunMe slick = new DoubleProgress.RunMe(CallQualityControl); 
-                dp.SetThreadFunction(slick); 
+                DoubleProgress.RunMe qcThread = new DoubleProgress.RunMe(CallQualityControl); 
+                dp.SetThreadFunction(qcThread); 
                 dp.ShowDialog(this);
             }
         }
