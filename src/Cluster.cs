@@ -213,7 +213,7 @@ namespace Zalbetia
                 {
                     if (arrayMetric != 'n')
                     {
-                        group[i] = (int)colIndices[i];
+                        group[i] = colIndices[i];
                     }
                     else
                     {
@@ -227,7 +227,7 @@ namespace Zalbetia
                 {
                     if (geneMetric != 'n')
                     {
-                        tmpRowIndices[i] = (int)rowIndices[i];
+                        tmpRowIndices[i] = rowIndices[i];
                     }
                     else
                     {

@@ -132,8 +132,6 @@ namespace Zalbetia
 			this.ClusterSummary = eSum;
 			nodeRows = row;
 			nodeCols = cols;
-			int sizeX = pSize.Width;
-			int sizeY = pSize.Height;
 			fileName = eSum.Name;
 			Clusterimage.setRowsCols(eSum);
 			rows.IsColumns = false;

@@ -200,7 +200,7 @@ namespace Zalbetia
                 xunit = width / (maxDepth + 1);
                 // maxYvals is a float, so this division keeps the fraction; the +1 leaves half a
                 // unit of margin around the outer leaves.
-                yunit = (float)(height / (maxYvals + 1));
+                yunit = height / (maxYvals + 1);
                 if (ShowColors || ShowLabels)
                     xMax = (int)(width - 1 * xunit);
             }
@@ -208,7 +208,7 @@ namespace Zalbetia
             {
 
 
-                xunit = (float)(width / (maxYvals + 1));
+                xunit = width / (maxYvals + 1);
                 yunit = height / (maxDepth + 1);
                 if (ShowColors || ShowLabels)
                     yMax = (int)(height - 1 * yunit);
@@ -261,7 +261,7 @@ namespace Zalbetia
                 {
                     // Boxes and names are placed at each leaf's CoordPt on the strip just past
                     // yMax.
-                    Font fontLablel = new Font("Arial", 9);
+                    Font fontLabel = new Font("Arial", 9);
                     foreach (ClusterNode node in terminalNodes)
                     {
                         Color colorBox = Color.White;
@@ -290,11 +290,11 @@ namespace Zalbetia
                             format.Alignment = StringAlignment.Near;
                             // The -9 shifts the vertical text left so it sits roughly centred on
                             // the leaf column at a 9-point font.
-                            g.DrawString(node.DataName, fontLablel, Brushes.Black, node.CoordPt * xunit + 0.5f * xunit + xOffset - 9, yMax + yOffset, format);
+                            g.DrawString(node.DataName, fontLabel, Brushes.Black, node.CoordPt * xunit + 0.5f * xunit + xOffset - 9, yMax + yOffset, format);
                             format.Dispose();
                         }
                     }
-                    fontLablel.Dispose();
+                    fontLabel.Dispose();
 
                 }
             }
@@ -304,7 +304,7 @@ namespace Zalbetia
                 drawNodeHorizontal(g, rootNode);
                 if (ShowColors || ShowLabels)
                 {
-                    Font fontLablel = new Font("Arial", 9);
+                    Font fontLabel = new Font("Arial", 9);
                     foreach (ClusterNode node in terminalNodes)
                     {
                         Color colorBox = Color.White;
@@ -332,11 +332,11 @@ namespace Zalbetia
                         {
                             StringFormat format = new StringFormat();
                             format.Alignment = StringAlignment.Near;
-                            g.DrawString(node.DataName, fontLablel, Brushes.Black, xMax + xOffset, node.CoordPt * yunit + yOffset, format);
+                            g.DrawString(node.DataName, fontLabel, Brushes.Black, xMax + xOffset, node.CoordPt * yunit + yOffset, format);
                             format.Dispose();
                         }
                     }
-                    fontLablel.Dispose();
+                    fontLabel.Dispose();
 
 
                 }
