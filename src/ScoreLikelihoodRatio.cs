@@ -64,7 +64,7 @@ namespace Zalbetia
 						{
 							// Row r of the information set is matched to column r of the dataset,
 							// so both must list samples in the same order.
-							tDiffArr[r] = (double)Double.Parse(infoSet.GetDataPoint(r, c));
+							tDiffArr[r] = Double.Parse(infoSet.GetDataPoint(r, c));
 							if(Double.IsNaN(tDiffArr[r]))
 							{
 								throw new Exception("\n  TimeDiff is required!");
@@ -75,7 +75,7 @@ namespace Zalbetia
 					{
 						for(int r = 0; r < infoSet.NumRows; r++)
 						{
-							flags[r] = (int)Int32.Parse(infoSet.GetDataPoint(r, c));
+							flags[r] = Int32.Parse(infoSet.GetDataPoint(r, c));
 							if(flags[r] != 0 && flags[r] != 1)
 							{
 								throw new Exception("\n  Flag should be 0 or 1!");

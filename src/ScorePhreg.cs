@@ -29,7 +29,7 @@ namespace Zalbetia
 		}
 
 		/// <summary>
-		/// Generates Cosx PH score values for each row in a dataset.
+		/// Generates Cox PH score values for each row in a dataset.
 		/// This is used for survival analysis datasets.
 		/// </summary>
 		public void GenerateScores(DataSet dataset, InformationSet infoset)
