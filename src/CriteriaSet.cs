@@ -209,7 +209,7 @@ namespace Zalbetia
 
 			// Example: three criteria of which two are true gives numPass = 2, so "numPass >= 1"
 			// passes and 2 is returned, while "numPass >= 3" fails and -1 is returned.
-			passes.AddSetVariable("numPass",(double)numPass);
+			passes.AddSetVariable("numPass", numPass);
 			
 			// A passing set with zero counted criteria returns 0, which is distinct from the -1
 			// failure value.

@@ -279,8 +279,7 @@ namespace Zalbetia
                         // Swaps with this column or any later one, so every order is as likely.
                         int index = r.Next(randCnt++ - 1, clone.Columns.Count);
                         DistanceOutput.DistanceColumn rand = (DistanceOutput.DistanceColumn)clone.Columns[index];
-                        double temp = 0;
-                        temp = dc.ModDataSum;
+                        double temp = dc.ModDataSum;
                         dc.ModDataSum = rand.ModDataSum;
                         rand.ModDataSum = temp;
                     }

@@ -102,9 +102,9 @@ namespace Zalbetia {
 		/// the first line of the file decides the delimiter (tab or ',')
 		/// each following line holds the score in the second column and the group in the fourth
 		/// reading stops at the first empty line or at the end of the file
-		/// flag is passed to the diagnosis rule: true means a score above the cut point is positive
+		/// normal is passed to the diagnosis rule: true means a score above the cut point is positive
 		/// </summary>
-		public Rocc(string fileName, bool flag)
+		public Rocc(string fileName, bool normal)
 		{
 			ArrayList thisScore = new ArrayList();
 			ArrayList thisGroup = new ArrayList();
@@ -210,7 +210,7 @@ namespace Zalbetia {
 			ArrayList cutpts = new ArrayList();		
 			ArrayList specificity = new ArrayList();
 			ArrayList sensitivity = new ArrayList();
-			RocDemo(thisGroup,thisScore, flag, cutpts, specificity, sensitivity);
+			RocDemo(thisGroup,thisScore, normal, cutpts, specificity, sensitivity);
 			
 			//point Rocc spec and sens to local sensitivity and specificity
 			spec = specificity;
@@ -226,7 +226,7 @@ namespace Zalbetia {
 		//Data should be of equal length arrays that have a 
 		// 1 or 2 in truth and a score value in data.
 		// This code is almost directly translated from R code.
-		private void RocDemo(ArrayList truth, ArrayList data, bool flag, ArrayList cutpts, 
+		private void RocDemo(ArrayList truth, ArrayList data, bool normal, ArrayList cutpts, 
 			ArrayList spec, ArrayList sens)
 		{
 			if(truth.Count != data.Count)
@@ -290,7 +290,7 @@ namespace Zalbetia {
 			for(int i=0;i<cutLength;i++)
 			{
 				//'diseasedTest' is the result of the diagnostic test for every subject
-				ArrayList diseasedTest = DxRule(data, (double)cutpts[i], flag);
+				ArrayList diseasedTest = DxRule(data, (double)cutpts[i], normal);
 				ArrayList diseasedOnly = new ArrayList();
 				ArrayList notDisease =  new ArrayList();
 
@@ -407,7 +407,7 @@ namespace Zalbetia {
 				tempSen.Add(d);
 			}
 
-			// The trapezoid sum needs x in ascending order; with flag true, raising the cut point
+			// The trapezoid sum needs x in ascending order; with normal true, raising the cut point
 			// lowers 1 - spec, so the lists arrive descending and are reversed together.
 			if((double)invSpec[0]>(double)invSpec[invSpec.Count-1])
 			{
@@ -460,16 +460,16 @@ namespace Zalbetia {
 				return double.NaN;
 			}
 
-			ArrayList xx = new ArrayList();
-			ArrayList xxx = new ArrayList();
-			xx.Add(a);
-			xxx.Add(b);
+			ArrayList leftX = new ArrayList();
+			ArrayList rightX = new ArrayList();
+			leftX.Add(a);
+			rightX.Add(b);
 			// The curve is extended to x = a and x = b using the value at the nearest end, with
 			// the largest y kept where x values repeat.
-			ArrayList yy = Approx(x,y,xx,2,"max");
-			ArrayList yyy = Approx(x,y,xxx,2,"max");
-			y.Insert(0,yy[0]);
-			y.Add(yyy[0]);
+			ArrayList leftY = Approx(x,y,leftX,2,"max");
+			ArrayList rightY = Approx(x,y,rightX,2,"max");
+			y.Insert(0,leftY[0]);
+			y.Add(rightY[0]);
 			x.Insert(0,a);
 			x.Add(b);
 
@@ -498,8 +498,7 @@ namespace Zalbetia {
 		{
 			// Always linear interpolation; -1 for yleft and yright means they are taken from the
 			// end values (rule 2) or set to NaN (rule 1).
-			ArrayList bobby = Approx(x,y,xout,"linear",50,-1,-1,rule,0.0,ties);
-			return bobby;
+			return Approx(x,y,xout,"linear",50,-1,-1,rule,0.0,ties);
 		}
 
 		/* This is a translation of the R code "approx."
@@ -716,7 +715,7 @@ namespace Zalbetia {
 			// Bisection keeps x[i] <= v <= x[j] until the two indices are adjacent; x must be
 			// sorted ascending.
 			while(i<j-1) {// /* x[i] <= v <= x[j] */
-				int ij = (int)((i + j)/2); /* i+1 <= ij <= j-1 */
+				int ij = (i + j)/2; /* i+1 <= ij <= j-1 */
 				if (v < (double)x[ij]) {
 					j = ij;
 				}
