@@ -322,7 +322,7 @@ public class DataSet : DataContainer, IDataSet {
 		Average(dataGroups, false);
 	}
 
-	public void Average(DataGrouping dataGroups, bool smallFlag) {
+	public void Average(DataGrouping dataGroups, bool incZeros) {
 		DataSet clone = new DataSet(this);
 		// Columns are always removed at index 0 because each removal shifts the rest left; the
 		// clone keeps its rows, ids and names but has no columns.
@@ -340,26 +340,26 @@ public class DataSet : DataContainer, IDataSet {
 				for(int row=0; row<NumRows; row++) {
 					double sum = 0;
 					int sumCount = 0;
-					bool nullFlag = false;
+					bool foundNumber = false;
 					foreach (string name in columnNames) {
 						// Column indices are looked up on this set, whose columns are unchanged,
 						// while the averages are written to the clone.
 						int col = GetColIndexFromName(name);
 						double dataPoint = GetDataPoint(row, col);
-						// nullFlag is set when at least one value in the group is a number; if
+						// foundNumber is set when at least one value in the group is a number; if
 						// every value is NaN the average stays NaN.
 						if (!double.IsNaN(dataPoint)) {
-							nullFlag = true;
+							foundNumber = true;
 							sum += dataPoint;
-							// Unless smallFlag is set, zeros add nothing to the sum and are left
+							// Unless incZeros is set, zeros add nothing to the sum and are left
 							// out of the count, so 0, 4, 8 average to 6, not 4.
-							if (smallFlag||dataPoint != 0) {
+							if (incZeros||dataPoint != 0) {
 								sumCount++;
 							}
 						}
 					}
 					double averageDataPoint;
-					if (nullFlag) {
+					if (foundNumber) {
 						averageDataPoint = 0;
 					} else {
 						averageDataPoint = double.NaN;
@@ -385,7 +385,7 @@ public class DataSet : DataContainer, IDataSet {
 		return GeneratePercentage(grouping, false);
 	}
 
-	public Score GeneratePercentage(DataGrouping grouping, bool smallFlag) {
+	public Score GeneratePercentage(DataGrouping grouping, bool incZeros) {
 		Score result = new Score();
 
 		try {
@@ -413,16 +413,16 @@ public class DataSet : DataContainer, IDataSet {
 					item = GetDataPoint(row, col);
 
 					if (grp == 1) {
-						// Unless smallFlag is set, zeros are not counted as present; NaN is never
+						// Unless incZeros is set, zeros are not counted as present; NaN is never
 						// counted, though it still adds to the item total.
-						if (smallFlag||item != 0) {
+						if (incZeros||item != 0) {
 							if (!double.IsNaN(item)) {
 								sum1++;
 							}
 						}
 						grp1Items++;
 					} else if (grp == 2) {
-						if (smallFlag||item != 0) {
+						if (incZeros||item != 0) {
 							if (!double.IsNaN(item)) {
 								sum2++;
 							}
@@ -431,7 +431,7 @@ public class DataSet : DataContainer, IDataSet {
 					}
 
 					grpAllItems++;
-					if (smallFlag||item != 0) {
+					if (incZeros||item != 0) {
 						if (!double.IsNaN(item)) {
 							sumAll++;
 						}
@@ -641,7 +641,7 @@ public class DataSet : DataContainer, IDataSet {
 				}
 			}
 			string colname = "";
-			string ccc = "--";
+			string separator = "--";
 			for (int col=0; col<NumCols; col++) {
 				int group = grouping.GetGroup(GetColumnName(col));
 				// Group-0 columns are left out here as in the data rows below.
@@ -651,9 +651,9 @@ public class DataSet : DataContainer, IDataSet {
 				colname = GetColumnName(col).PadRight(maxColNameLength, '-');
 				outWriter.Write(delim + colname);
 				if (group == 1) {
-					outWriter.Write(ccc);
+					outWriter.Write(separator);
 				} else if (group == 2) {
-					outWriter.Write(ccc + ccc);
+					outWriter.Write(separator + separator);
 				}
 				outWriter.Write(group);
 			}
@@ -666,7 +666,7 @@ public class DataSet : DataContainer, IDataSet {
 					outWriter.Write(GetRowName(row));
 				}
 				// The id follows the name after the "--" separator instead of the delimiter.
-				outWriter.Write(ccc+GetRowId(row));
+				outWriter.Write(separator+GetRowId(row));
 				for (int col=0; col<NumCols; col++) {
 					// Columns whose group is 0 are left out of the data rows, as of the header.
 					if (grouping.GetGroup((string) colNames[col]) != 0) {
@@ -1040,9 +1040,9 @@ public class DataSet : DataContainer, IDataSet {
 		return returnDataset;
 	}
 
-	IDataSet IDataSet.Average(string fileName, DataGrouping datagroups, bool boolFlag) {
+	IDataSet IDataSet.Average(string fileName, DataGrouping datagroups, bool incZeros) {
 		DataSet returnDataset = new DataSet(this);
-		returnDataset.Average(datagroups, boolFlag);
+		returnDataset.Average(datagroups, incZeros);
 		returnDataset.Save(fileName);
 		return returnDataset;
 	}

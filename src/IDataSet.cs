@@ -35,13 +35,13 @@ namespace Zalbetia {
         /// </summary>
         IDataSet Average(string fileName, DataGrouping dataGroups);
 
-        IDataSet Average(string fileName, DataGrouping dataGroups, bool flag);
+        IDataSet Average(string fileName, DataGrouping dataGroups, bool incZeros);
         /// <summary>
         /// Builds a Score from this data using the given grouping.
         /// </summary>
         Score GeneratePercentage(DataGrouping grouping);
 
-        Score GeneratePercentage(DataGrouping grouping, bool flag);
+        Score GeneratePercentage(DataGrouping grouping, bool incZeros);
         /// <summary>
         /// Returns a DataSet holding only the rows in rowList.
         /// </summary>

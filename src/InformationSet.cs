@@ -33,7 +33,7 @@ namespace Zalbetia {
 		/// <summary>sets value at specified location to a string value</summary>
 		/// <remarks>Rows and columns are indexed starting at 0.</remarks>
 		public void SetDataPoint(int rowIndex, int colIndex, string newValue) {
-			this.SetDataObject(rowIndex, colIndex, (object)newValue);
+			this.SetDataObject(rowIndex, colIndex, newValue);
 		}
 
 		/// <summary>gets value at specified location</summary>
@@ -211,7 +211,7 @@ namespace Zalbetia {
 		/// </summary>
 		public int GetRowIndexFromId(string id) {
 			bool found = false;
-			int rowIndex = rowIndex = 0;
+			int rowIndex = 0;
 			for (rowIndex = 0; rowIndex < NumRows; rowIndex++) {
 				if (GetDataPoint(rowIndex, 0).Equals(id)) { found = true; break; }
 			}

@@ -864,12 +864,12 @@ namespace Zalbetia
 
 		public Score GeneratePercentage(DataGrouping grouping, bool incZeros)
 		{
-		Score z = new Score();
+		Score result = new Score();
 		try
 		{
-			z.AddColumn("pctgrp1");
-			z.AddColumn("pctgrp2");
-			z.AddColumn("pctAll");
+			result.AddColumn("pctgrp1");
+			result.AddColumn("pctgrp2");
+			result.AddColumn("pctAll");
 
 			for (int rowIndex=0; rowIndex<NumRows; ++rowIndex)
 			{
@@ -884,7 +884,7 @@ namespace Zalbetia
 				double pct1 = 0;
 				double pct2 = 0;
 				double pctAll = 0.0;
-				z.AddRow(GetRowId(rowIndex));
+				result.AddRow(GetRowId(rowIndex));
 				for (int column=0; column<NumCols; ++column)
 				{
 					// Columns in neither group 1 nor group 2 still count toward pctAll.
@@ -919,9 +919,9 @@ namespace Zalbetia
 				pct1 = (double)count1/(double)possible1;
 				pct2 = (double)count2/(double)possible2;
 				pctAll = (double)count3/(double)possible3;
-				z.SetDataPoint(rowIndex, 0, pct1);
-				z.SetDataPoint(rowIndex, 1, pct2);
-				z.SetDataPoint(rowIndex, 2, pctAll);
+				result.SetDataPoint(rowIndex, 0, pct1);
+				result.SetDataPoint(rowIndex, 1, pct2);
+				result.SetDataPoint(rowIndex, 2, pctAll);
 			}//for each row
 		}
 		catch(Exception e)
@@ -931,7 +931,7 @@ namespace Zalbetia
 			Clear();
 			throw(new Exception(e.Message + "\n  Data percentage generation failed with " + GetType().ToString() + " `" + Name + "'!"));
 		}
-		return z;
+		return result;
 
 	}//GeneratePercentage
 		#endregion
@@ -941,11 +941,11 @@ namespace Zalbetia
 		{
 			// build DataSet from self to prevent IndexOfOfRange Exceptions occurring
 			// between the version of ZALBETIA vs WFCCM1
-			DataSet Z = new DataSet();
+			DataSet result = new DataSet();
 			// Copies every column name first so SetDataPoint below can address columns by index in
 			// the new DataSet.
 			for (int i=0; i<NumCols; i++)
-				Z.AddColumn(this.GetColumnName(i));
+				result.AddColumn(this.GetColumnName(i));
 
 			if (rowList.Count > 0)
 			{
@@ -958,11 +958,11 @@ namespace Zalbetia
 						foreach(int Id in rowList)
 						{
 							int rowIndex = GetRowIndexFromId(Id);
-							int index = Z.AddRow(Id, GetRowName(rowIndex));
+							int index = result.AddRow(Id, GetRowName(rowIndex));
 							// write using SetDataPoint to so we can track column names and don't just throw an index out of range
 							for (int i=0; i<NumCols; ++i)
 							{
-								Z.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
+								result.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
 							}
 						}
 					}//create rows by Id
@@ -971,11 +971,11 @@ namespace Zalbetia
 						foreach(string name in rowList)
 						{
 							int rowIndex = GetRowIndexFromName(name);
-							int index = Z.AddRow(GetRowId(rowIndex), name);
+							int index = result.AddRow(GetRowId(rowIndex), name);
 							// write using SetDataPoint to so we can track column names and don't just throw an index out of range
 							for (int i=0; i<NumCols; ++i)
 							{
-								Z.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
+								result.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
 							}
 						}
 					}//create rows by name
@@ -984,7 +984,7 @@ namespace Zalbetia
 				{throw(new Exception(e.Message + "\n  Failure when trying to filter rows in " + GetType().ToString() + " `" + name + "'!"));}
 			}
 
-			return (Z);
+			return (result);
 		}//Filter
 
 		#endregion

@@ -440,11 +440,11 @@ namespace Zalbetia
 							// peaks, zeros included, feed the "allPeaks" statistics.
 							if(val1 != 0.0 && val2 != 0.0)
 							{
-								multiIntens = multiIntens + ((double)val1 * val2);
-								intensFirst = intensFirst + (double)val1;
-								squareIntensFirst1 = squareIntensFirst1 + ((double)val1 * val1);
-								intensSecond = intensSecond + (double)val2;
-								squareIntensSecond1 = squareIntensSecond1 + ((double)val2 * val2);
+								multiIntens = multiIntens + (val1 * val2);
+								intensFirst = intensFirst + val1;
+								squareIntensFirst1 = squareIntensFirst1 + (val1 * val1);
+								intensSecond = intensSecond + val2;
+								squareIntensSecond1 = squareIntensSecond1 + (val2 * val2);
 								// Shared peaks are packed at the front, so only the first
 								// numPeaksSubset entries of the subset arrays hold data.
 								data1_subset[numPeaksSubset] = val1;
@@ -452,30 +452,30 @@ namespace Zalbetia
 
 								numPeaksSubset++;
 							}
-							multiIntens2 = multiIntens2 + ((double)val1 * val2);
-							intensFirst2 = intensFirst2 + (double)val1;
-							squareIntensFirst1_B = squareIntensFirst1_B + ((double)val1 * val1);
-							intensSecond2 = intensSecond2 + (double)val2;
-							squareIntensSecond1_B = squareIntensSecond1_B + ((double)val2 * val2);
+							multiIntens2 = multiIntens2 + (val1 * val2);
+							intensFirst2 = intensFirst2 + val1;
+							squareIntensFirst1_B = squareIntensFirst1_B + (val1 * val1);
+							intensSecond2 = intensSecond2 + val2;
+							squareIntensSecond1_B = squareIntensSecond1_B + (val2 * val2);
 
-							data1_allPeaks[row] = (double)val1;
-							data2_allPeaks[row] = (double)val2;
+							data1_allPeaks[row] = val1;
+							data2_allPeaks[row] = val2;
 						}
 
 						// Pearson from raw sums: Sxy = Σxy − ΣxΣy/n, restricted to shared peaks.
 						// Example: x={1,2,3}, y={2,4,6} gives Sxy = 28 − 6·12/3 = 4, Sxx = 2, Syy
 						// = 8, so r = 4/√16 = 1. With no shared peaks n = 0 and the result is NaN.
-						multiIntensMinusSubMean = (double)(multiIntens-((intensFirst*intensSecond)/(double)numPeaksSubset));
-						squareIntensFirst2 = (double)(squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset));
-						squareIntensSecond2 = (double)(squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset));
+						multiIntensMinusSubMean = multiIntens-((intensFirst*intensSecond)/numPeaksSubset);
+						squareIntensFirst2 = squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset);
+						squareIntensSecond2 = squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset);
 
-						multiIntensMinusSubMean_B = (double)(multiIntens2-((intensFirst2*intensSecond2)/(double)numPeaks));
-						squareIntensFirst2_B = (double)(squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks));
-						squareIntensSecond2_B = (double)(squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks));
+						multiIntensMinusSubMean_B = multiIntens2-((intensFirst2*intensSecond2)/numPeaks);
+						squareIntensFirst2_B = squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks);
+						squareIntensSecond2_B = squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks);
 						// Correlation over all peaks, zeros included; if one column is constant
 						// its sum of squares is 0 and the ratio is NaN or infinite.
-						returnValue1_C = (double)(multiIntensMinusSubMean_B/(Math.Sqrt((double)squareIntensFirst2_B*squareIntensSecond2_B)));
-						returnValue1_BA = (double)(multiIntensMinusSubMean/(Math.Sqrt((double)squareIntensFirst2*squareIntensSecond2)));
+						returnValue1_C = multiIntensMinusSubMean_B/(Math.Sqrt(squareIntensFirst2_B*squareIntensSecond2_B));
+						returnValue1_BA = multiIntensMinusSubMean/(Math.Sqrt(squareIntensFirst2*squareIntensSecond2));
 						
 
 
@@ -568,7 +568,7 @@ namespace Zalbetia
 				double stDevSpearman = Rfunctions.StDev(spearman_BA);
 				// The confidence-interval count excludes NaN Spearman R^2 values. The same count
 				// is also used for the Pearson interval.
-				double countSpearmanR2 = (double)spearman_BA.Count;
+				double countSpearmanR2 = spearman_BA.Count;
 				foreach(double i in spearman_BA)
 				{if(double.IsNaN(i) == true)	{countSpearmanR2--;}}
 				sw2.WriteLine("Pearson Correlation");
@@ -664,35 +664,35 @@ namespace Zalbetia
 							val2 = ds.GetDataPoint(row,colIndex2);
 							if(val1 != 0.0 && val2 != 0.0)
 							{
-								multiIntens = multiIntens + ((double)val1 * val2);
-								intensFirst = intensFirst + (double)val1;
-								squareIntensFirst1 = squareIntensFirst1 + ((double)val1 * val1);
-								intensSecond = intensSecond + (double)val2;
-								squareIntensSecond1 = squareIntensSecond1 + ((double)val2 * val2);
+								multiIntens = multiIntens + (val1 * val2);
+								intensFirst = intensFirst + val1;
+								squareIntensFirst1 = squareIntensFirst1 + (val1 * val1);
+								intensSecond = intensSecond + val2;
+								squareIntensSecond1 = squareIntensSecond1 + (val2 * val2);
 								data1_subset[numPeaksSubset] = val1;
 								data2_subset[numPeaksSubset] = val2;
 
 								numPeaksSubset++;
 							}
-							multiIntens2 = multiIntens2 + ((double)val1 * val2);
-							intensFirst2 = intensFirst2 + (double)val1;
-							squareIntensFirst1_B = squareIntensFirst1_B + ((double)val1 * val1);
-							intensSecond2 = intensSecond2 + (double)val2;
-							squareIntensSecond1_B = squareIntensSecond1_B + ((double)val2 * val2);
+							multiIntens2 = multiIntens2 + (val1 * val2);
+							intensFirst2 = intensFirst2 + val1;
+							squareIntensFirst1_B = squareIntensFirst1_B + (val1 * val1);
+							intensSecond2 = intensSecond2 + val2;
+							squareIntensSecond1_B = squareIntensSecond1_B + (val2 * val2);
 
-							data1_allPeaks[row] = (double)val1;
-							data2_allPeaks[row] = (double)val2;
+							data1_allPeaks[row] = val1;
+							data2_allPeaks[row] = val2;
 						}
 
-						multiIntensMinusSubMean = (double)(multiIntens-((intensFirst*intensSecond)/(double)numPeaksSubset));
-						squareIntensFirst2 = (double)(squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset));
-						squareIntensSecond2 = (double)(squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset));
+						multiIntensMinusSubMean = multiIntens-((intensFirst*intensSecond)/numPeaksSubset);
+						squareIntensFirst2 = squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset);
+						squareIntensSecond2 = squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset);
 
-						multiIntensMinusSubMean_B = (double)(multiIntens2-((intensFirst2*intensSecond2)/(double)numPeaks));
-						squareIntensFirst2_B = (double)(squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks));
-						squareIntensSecond2_B = (double)(squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks));
-						returnValue1_C = (double)(multiIntensMinusSubMean_B/(Math.Sqrt((double)squareIntensFirst2_B*squareIntensSecond2_B)));
-						returnValue1_BA = (double)(multiIntensMinusSubMean/(Math.Sqrt((double)squareIntensFirst2*squareIntensSecond2)));
+						multiIntensMinusSubMean_B = multiIntens2-((intensFirst2*intensSecond2)/numPeaks);
+						squareIntensFirst2_B = squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks);
+						squareIntensSecond2_B = squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks);
+						returnValue1_C = multiIntensMinusSubMean_B/(Math.Sqrt(squareIntensFirst2_B*squareIntensSecond2_B));
+						returnValue1_BA = multiIntensMinusSubMean/(Math.Sqrt(squareIntensFirst2*squareIntensSecond2));
 						
 
 
@@ -773,7 +773,7 @@ namespace Zalbetia
 				StreamWriter sw2 = new StreamWriter(fs2);
 				double stDevPearson = Rfunctions.StDev(corr_BA);
 				double stDevSpearman = Rfunctions.StDev(spearman_BA);
-				double countSpearmanR2 = (double)spearman_BA.Count;
+				double countSpearmanR2 = spearman_BA.Count;
 				foreach(double i in spearman_BA)
 				{if(double.IsNaN(i) == true)	{countSpearmanR2--;}}
 				sw2.WriteLine("Pearson Correlation");
@@ -878,35 +878,35 @@ namespace Zalbetia
 								val2 = ds.GetDataPoint(row,ds.GetColIndexFromName((string)columnNames[s]));
 								if(val1 != 0.0 && val2 != 0.0)
 								{
-									multiIntens = multiIntens + ((double)val1 * val2);
-									intensFirst = intensFirst + (double)val1;
-									squareIntensFirst1 = squareIntensFirst1 + ((double)val1 * val1);
-									intensSecond = intensSecond + (double)val2;
-									squareIntensSecond1 = squareIntensSecond1 + ((double)val2 * val2);
+									multiIntens = multiIntens + (val1 * val2);
+									intensFirst = intensFirst + val1;
+									squareIntensFirst1 = squareIntensFirst1 + (val1 * val1);
+									intensSecond = intensSecond + val2;
+									squareIntensSecond1 = squareIntensSecond1 + (val2 * val2);
 									data1_subset[numPeaksSubset] = val1;
 									data2_subset[numPeaksSubset] = val2;
 
 									numPeaksSubset++;
 								}
-								multiIntens2 = multiIntens2 + ((double)val1 * val2);
-								intensFirst2 = intensFirst2 + (double)val1;
-								squareIntensFirst1_B = squareIntensFirst1_B + ((double)val1 * val1);
-								intensSecond2 = intensSecond2 + (double)val2;
-								squareIntensSecond1_B = squareIntensSecond1_B + ((double)val2 * val2);
+								multiIntens2 = multiIntens2 + (val1 * val2);
+								intensFirst2 = intensFirst2 + val1;
+								squareIntensFirst1_B = squareIntensFirst1_B + (val1 * val1);
+								intensSecond2 = intensSecond2 + val2;
+								squareIntensSecond1_B = squareIntensSecond1_B + (val2 * val2);
 
-								data1_allPeaks[row] = (double)val1;
-								data2_allPeaks[row] = (double)val2;
+								data1_allPeaks[row] = val1;
+								data2_allPeaks[row] = val2;
 							}
 
-							multiIntensMinusSubMean = (double)(multiIntens-((intensFirst*intensSecond)/(double)numPeaksSubset));
-							squareIntensFirst2 = (double)(squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset));
-							squareIntensSecond2 = (double)(squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset));
+							multiIntensMinusSubMean = multiIntens-((intensFirst*intensSecond)/numPeaksSubset);
+							squareIntensFirst2 = squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset);
+							squareIntensSecond2 = squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset);
 
-							multiIntensMinusSubMean_B = (double)(multiIntens2-((intensFirst2*intensSecond2)/(double)numPeaks));
-							squareIntensFirst2_B = (double)(squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks));
-							squareIntensSecond2_B = (double)(squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks));
-							returnValue1_C = (double)(multiIntensMinusSubMean_B/(Math.Sqrt((double)squareIntensFirst2_B*squareIntensSecond2_B)));
-							returnValue1_BA = (double)(multiIntensMinusSubMean/(Math.Sqrt((double)squareIntensFirst2*squareIntensSecond2)));
+							multiIntensMinusSubMean_B = multiIntens2-((intensFirst2*intensSecond2)/numPeaks);
+							squareIntensFirst2_B = squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks);
+							squareIntensSecond2_B = squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks);
+							returnValue1_C = multiIntensMinusSubMean_B/(Math.Sqrt(squareIntensFirst2_B*squareIntensSecond2_B));
+							returnValue1_BA = multiIntensMinusSubMean/(Math.Sqrt(squareIntensFirst2*squareIntensSecond2));
 							
 
 
@@ -982,7 +982,7 @@ namespace Zalbetia
 					double stDevSpearman = Rfunctions.StDev(spearman_BA);
 					// Recomputed per descriptor, so the interval width reflects only that
 					// descriptor's non-NaN Spearman values.
-					double countSpearmanR2 = (double)spearman_BA.Count;
+					double countSpearmanR2 = spearman_BA.Count;
 					foreach(double i in spearman_BA)
 					{if(double.IsNaN(i) == true)	{countSpearmanR2--;}}
 					sw2.WriteLine(name + "\tPearson\t" + Rfunctions.Average(corr) + "\t" + Rfunctions.Average(corr_A) + "\t" + Rfunctions.Average(corr_BA) + "\t" + Rfunctions.Max(corr_BA) + "\t" + Rfunctions.Min(corr_BA) + "\t" + Rfunctions.Median(corr_BA) + "\t" + stDevPearson + "\t" + (Rfunctions.Average(corr_BA)-1.96*stDevPearson/Math.Sqrt(countSpearmanR2)) + "\t" + (Rfunctions.Average(corr_BA)+1.96*stDevPearson/Math.Sqrt(countSpearmanR2)));
@@ -1095,35 +1095,35 @@ namespace Zalbetia
 										val2 = ds.GetDataPoint(row,ds.GetColIndexFromName((string)columnNamesInner[s]));
 										if(val1 != 0.0 && val2 != 0.0)
 										{
-											multiIntens = multiIntens + ((double)val1 * val2);
-											intensFirst = intensFirst + (double)val1;
-											squareIntensFirst1 = squareIntensFirst1 + ((double)val1 * val1);
-											intensSecond = intensSecond + (double)val2;
-											squareIntensSecond1 = squareIntensSecond1 + ((double)val2 * val2);
+											multiIntens = multiIntens + (val1 * val2);
+											intensFirst = intensFirst + val1;
+											squareIntensFirst1 = squareIntensFirst1 + (val1 * val1);
+											intensSecond = intensSecond + val2;
+											squareIntensSecond1 = squareIntensSecond1 + (val2 * val2);
 											data1_subset[numPeaksSubset] = val1;
 											data2_subset[numPeaksSubset] = val2;
 
 											numPeaksSubset++;
 										}
-										multiIntens2 = multiIntens2 + ((double)val1 * val2);
-										intensFirst2 = intensFirst2 + (double)val1;
-										squareIntensFirst1_B = squareIntensFirst1_B + ((double)val1 * val1);
-										intensSecond2 = intensSecond2 + (double)val2;
-										squareIntensSecond1_B = squareIntensSecond1_B + ((double)val2 * val2);
+										multiIntens2 = multiIntens2 + (val1 * val2);
+										intensFirst2 = intensFirst2 + val1;
+										squareIntensFirst1_B = squareIntensFirst1_B + (val1 * val1);
+										intensSecond2 = intensSecond2 + val2;
+										squareIntensSecond1_B = squareIntensSecond1_B + (val2 * val2);
 
-										data1_allPeaks[row] = (double)val1;
-										data2_allPeaks[row] = (double)val2;
+										data1_allPeaks[row] = val1;
+										data2_allPeaks[row] = val2;
 									}
 
-									multiIntensMinusSubMean = (double)(multiIntens-((intensFirst*intensSecond)/(double)numPeaksSubset));
-									squareIntensFirst2 = (double)(squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset));
-									squareIntensSecond2 = (double)(squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset));
+									multiIntensMinusSubMean = multiIntens-((intensFirst*intensSecond)/numPeaksSubset);
+									squareIntensFirst2 = squareIntensFirst1-(Math.Pow(intensFirst,2.0)/numPeaksSubset);
+									squareIntensSecond2 = squareIntensSecond1-(Math.Pow(intensSecond,2.0)/numPeaksSubset);
 
-									multiIntensMinusSubMean_B = (double)(multiIntens2-((intensFirst2*intensSecond2)/(double)numPeaks));
-									squareIntensFirst2_B = (double)(squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks));
-									squareIntensSecond2_B = (double)(squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks));
-									returnValue1_C = (double)(multiIntensMinusSubMean_B/(Math.Sqrt((double)squareIntensFirst2_B*squareIntensSecond2_B)));
-									returnValue1_BA = (double)(multiIntensMinusSubMean/(Math.Sqrt((double)squareIntensFirst2*squareIntensSecond2)));
+									multiIntensMinusSubMean_B = multiIntens2-((intensFirst2*intensSecond2)/numPeaks);
+									squareIntensFirst2_B = squareIntensFirst1_B-(Math.Pow(intensFirst2,2.0)/numPeaks);
+									squareIntensSecond2_B = squareIntensSecond1_B-(Math.Pow(intensSecond2,2.0)/numPeaks);
+									returnValue1_C = multiIntensMinusSubMean_B/(Math.Sqrt(squareIntensFirst2_B*squareIntensSecond2_B));
+									returnValue1_BA = multiIntensMinusSubMean/(Math.Sqrt(squareIntensFirst2*squareIntensSecond2));
 									
 
 
@@ -1199,7 +1199,7 @@ namespace Zalbetia
 					}
 					double stDevPearson = Rfunctions.StDev(corr_BA);
 					double stDevSpearman = Rfunctions.StDev(spearman_BA);
-					double countSpearmanR2 = (double)spearman_BA.Count;
+					double countSpearmanR2 = spearman_BA.Count;
 					foreach(double i in spearman_BA)
 					{if(double.IsNaN(i) == true)	{countSpearmanR2--;}}
 					sw2.WriteLine(name + "\tPearson\t" + Rfunctions.Average(corr) + "\t" + Rfunctions.Average(corr_A) + "\t" + Rfunctions.Average(corr_BA) + "\t" + Rfunctions.Max(corr_BA) + "\t" + Rfunctions.Min(corr_BA) + "\t" + Rfunctions.Median(corr_BA) + "\t" + stDevPearson + "\t" + (Rfunctions.Average(corr_BA)-1.96*stDevPearson/Math.Sqrt(countSpearmanR2)) + "\t" + (Rfunctions.Average(corr_BA)+1.96*stDevPearson/Math.Sqrt(countSpearmanR2)));
