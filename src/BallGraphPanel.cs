@@ -259,8 +259,8 @@ namespace Zalbetia
 
             foreach (lineStruct ls in lineStructs)
             {
-                int abc = (int)((lineStructs.IndexOf(ls) + 1) * c);
-                int def = (lineStructs.IndexOf(ls) + 1);
+                int rowY = (int)((lineStructs.IndexOf(ls) + 1) * c);
+                int rowNumber = (lineStructs.IndexOf(ls) + 1);
                                                
                 // x is the circle's left edge in pixels. d is the pixel length of one stdev, which
                 // is the circle's radius.
@@ -274,15 +274,15 @@ namespace Zalbetia
                 // before the brush is reused. A circle whose radius is under a pixel is not filled.
                 if (d1 >= 1)
                 {
-                    blueBrush.TranslateTransform(x1, def * c - d1);
+                    blueBrush.TranslateTransform(x1, rowNumber * c - d1);
                     blueBrush.ScaleTransform(2 * d1 / blueBrush.Image.Width, 2 * d1 / blueBrush.Image.Height);
-                    g.FillEllipse(blueBrush, x1, def * c - d1, 2 * d1, 2 * d1);
+                    g.FillEllipse(blueBrush, x1, rowNumber * c - d1, 2 * d1, 2 * d1);
                 }
                 if (d2 >= 1)
                 {
-                    redBrush.TranslateTransform(x2, def * c - d2);
+                    redBrush.TranslateTransform(x2, rowNumber * c - d2);
                     redBrush.ScaleTransform(2 * d2 / redBrush.Image.Width, 2 * d2 / redBrush.Image.Height);                
-                    g.FillEllipse(redBrush, x2, def * c - d2, 2 * d2, 2 * d2);                
+                    g.FillEllipse(redBrush, x2, rowNumber * c - d2, 2 * d2, 2 * d2);                
                 }
 
                 blueBrush.ResetTransform();
@@ -292,11 +292,11 @@ namespace Zalbetia
                 if (d1 >= 1 && d2 >= 1)
                 {
                     GraphicsPath gpath = new GraphicsPath();
-                    gpath.AddEllipse(x1, def * c - d1, 2 * d1, 2 * d1);
+                    gpath.AddEllipse(x1, rowNumber * c - d1, 2 * d1, 2 * d1);
                     System.Drawing.Region g1 = new System.Drawing.Region(gpath);
                     gpath.Reset();
 
-                    gpath.AddEllipse(x2, def * c - d2, 2 * d2, 2 * d2);
+                    gpath.AddEllipse(x2, rowNumber * c - d2, 2 * d2, 2 * d2);
                     System.Drawing.Region g2 = new System.Drawing.Region(gpath);
                     gpath.ClearMarkers();
 
@@ -316,14 +316,14 @@ namespace Zalbetia
                     float rm = realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev);
                     // Centres the label on the mean and lifts it above the top of its circle by
                     // 1.7 times the font size.
-                    g.DrawString(ls.gp1Label, font, Brushes.Black, realToAbs(ls.gp1Mean) - (l1 / 2), abc - rm - labelFontSize * 1.7f);
+                    g.DrawString(ls.gp1Label, font, Brushes.Black, realToAbs(ls.gp1Mean) - (l1 / 2), rowY - rm - labelFontSize * 1.7f);
                 }
 
                 if (ls.gp2Label.CompareTo("") != 0)
                 {
                     float l2 = CalculateTextWidth(g, ls.gp2Label, font);
                     float rs = (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev));
-                    g.DrawString(ls.gp2Label, font, Brushes.Black, realToAbs(ls.gp2Mean) - (l2 / 2), abc - rs - labelFontSize * 1.7f);
+                    g.DrawString(ls.gp2Label, font, Brushes.Black, realToAbs(ls.gp2Mean) - (l2 / 2), rowY - rs - labelFontSize * 1.7f);
                 }
                 
                 if (drawOuterCircle)
@@ -368,12 +368,12 @@ namespace Zalbetia
 
                 // This is the row's axis line. Ticks hang below it, and their numbers sit half a
                 // tick-font height under the line.
-                g.DrawLine(Pens.Black, leftMargin, abc, rightMargin, abc);
+                g.DrawLine(Pens.Black, leftMargin, rowY, rightMargin, rowY);
 
                 // Ticks start at the truncated graphMin and step by tickStep up to graphMax.
                 for (int i = (int)graphMin; i <= graphMax; i += tickStep)
                 {
-                    g.DrawLine(Pens.Black, realToAbs(i), abc + (tickFontSize / 2), realToAbs(i), abc);
+                    g.DrawLine(Pens.Black, realToAbs(i), rowY + (tickFontSize / 2), realToAbs(i), rowY);
 
                     Font ftn = new Font("Times New Roman", tickFontSize);
 
@@ -381,7 +381,7 @@ namespace Zalbetia
 
                     float tw = CalculateTextWidth(g, s, ftn);
 
-                    g.DrawString(s, ftn, Brushes.Black, realToAbs(i) - tw / 2, abc + (tickFontSize / 2));
+                    g.DrawString(s, ftn, Brushes.Black, realToAbs(i) - tw / 2, rowY + (tickFontSize / 2));
                     ftn.Dispose();
                 }
                 font.Dispose();

@@ -51,16 +51,16 @@ namespace Zalbetia
 				ArrayList vcuts = new ArrayList();//list of probability thresholds
 				ArrayList vmms = new ArrayList();//list of minmax scores
 				bool isDescend = false;//if score ranking is descending
-				// Despite its name, this flag turns false as soon as any score has the column, so
-				// the block below runs only when at least one score carries it.
-				bool namepresent = true;//stays true if absent from all scores
+				// This flag turns false as soon as any score has the column, so the block below
+				// runs only when at least one score carries it.
+				bool nameAbsent = true;//stays true if absent from all scores
 				foreach(Score s in scrs)
 				{
 					int tmp = 0;
 					try
 					{
 						tmp = s.GetColIndexFromName(vname);
-						namepresent = false;
+						nameAbsent = false;
 					}
 
 					catch //if not in this score
@@ -71,7 +71,7 @@ namespace Zalbetia
 					vnums.Add(tmp);
 				}
 
-				if(!namepresent)
+				if(!nameAbsent)
 				{
 					if(vname=="prob_t" || vname=="prob_c" || vname=="prob_f" || vname=="prob_d" || vname=="prob_pt")
 					{//probabilities

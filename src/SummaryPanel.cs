@@ -141,7 +141,7 @@ namespace Zalbetia {
          loc.X = loc.X + (int) (0.5 * xunit);
          // With the half-unit shift, the cursor snaps to the nearest run. For example, with xunit
          // 10, a cursor 14 px into the plot becomes 19 and maps to run 1.
-         currentRun = (int) (((int) loc.X - width * leftOffset) / xunit);
+         currentRun = (int) ((loc.X - width * leftOffset) / xunit);
 
          // Clamp to the last run. Returning here skips the repaint, so the arrow may not move to
          // the clamped run.
@@ -204,11 +204,11 @@ namespace Zalbetia {
             }
 
             g.DrawString(run + ":" + (float.Parse(smpct.TrainPcts[run].ToString()) * 100) + "%" + msg2, 
-               font, brushColor, (int) ((int) (run*xunit + Width * leftOffset) - 6), (float) (Height*topOffset - 15));
+               font, brushColor, (int) (run*xunit + Width * leftOffset) - 6, (float) (Height*topOffset - 15));
          }
          else
          {
-           g.DrawString(run + "", font, brushColor, (int)((int)(run * xunit + width * leftOffset) - 6), (float)(height * topOffset - 15));
+           g.DrawString(run + "", font, brushColor, (int)(run * xunit + width * leftOffset) - 6, (float)(height * topOffset - 15));
          }
       }
 
