@@ -61,8 +61,6 @@ namespace Zalbetia {
 			int j;
 			int col;
 			string value;
-			string[] errFilenameMsg;
-			char[] charDelim2;
 			try {
 				// First remove any existing data (except for the name)
 				Clear();
@@ -88,8 +86,7 @@ namespace Zalbetia {
 				if (fileName.Substring(fileName.Length - 3, 3) == "csv") {
 					delim = ',';
 				}
-				charDelim2 = new char[] {delim};
-				charDelim = charDelim2;
+				charDelim = new char[] {delim};
 				// An empty file leaves line null, so Split throws and the load fails after Clear
 				// has already emptied the set.
 				items = line.Split(charDelim);
@@ -122,9 +119,8 @@ namespace Zalbetia {
 					else if (items.Length > this.NumCols) {
 						reader.Close();
 						fileStream.Close();
-						errFilenameMsg = new string[5] {"\n  Number of values in row '", items[0],
-							"' is greater than the number of columns in file '", fileName, "'!"};
-						throw new Exception(String.Concat(errFilenameMsg));
+						throw new Exception("\n  Number of values in row '" + items[0] +
+							"' is greater than the number of columns in file '" + fileName + "'!");
 					}
 					// Copy data from the items into the data array
 					for (col = 0; col < items.Length; col++) {
@@ -143,9 +139,8 @@ namespace Zalbetia {
 				fileStream.Close();
 			}
 			catch (Exception err) { 
-				errFilenameMsg = new string[6] {err.Message, "\n  Failed to load a ", this.GetType().ToString(),
-					" from the file `", fileName, "'!"};
-				throw new Exception(String.Concat(errFilenameMsg)); 
+				throw new Exception(err.Message + "\n  Failed to load a " + this.GetType().ToString() +
+					" from the file `" + fileName + "'!"); 
 			}
 			finally {
 				if (fileStream != null) {
@@ -160,7 +155,6 @@ namespace Zalbetia {
 		/// <seealso cref="Load" />
 		/// <seealso cref="InformationSet" />
 		public override void Save(string fileName, string delim) {
-			string[] errFileNameMsg;
 			try {
 				FileStream fileStream;
 				try { fileStream = new FileStream(fileName, FileMode.Create); } 
@@ -199,10 +193,9 @@ namespace Zalbetia {
 				writer.Close();
 				fileStream.Close();
 			}
-			catch (Exception err) { errFileNameMsg = new string[8] {err.Message,
-				"\n  Failed to write ", this.GetType().ToString(),
-				" `", this.name, "' to the file `", fileName, "'!"};
-				throw new Exception(String.Concat(errFileNameMsg)); }
+			catch (Exception err) {
+				throw new Exception(err.Message + "\n  Failed to write " + this.GetType().ToString() +
+					" `" + this.name + "' to the file `" + fileName + "'!"); }
 		}
 
 		/// <summary>
