@@ -632,10 +632,10 @@ namespace Zalbetia
 		//figure out what the delimiter is based on file name
 		protected char Delimiter(string fileName)
 		{
-			char delim = (char)9;
+			char delim = '\t';
       
-			if(fileName.Substring(fileName.Length-3,3)=="txt") delim = (char)9;
-			if(fileName.Substring(fileName.Length-3,3)=="csv") delim = (char)44;
+			if(fileName.Substring(fileName.Length-3,3)=="txt") delim = '\t';
+			if(fileName.Substring(fileName.Length-3,3)=="csv") delim = ',';
 			
 			return delim;
 		}
@@ -652,7 +652,7 @@ namespace Zalbetia
 			try
 			{
 				string line;				
-				char[] delims = {(char)9, ' '};
+				char[] delims = {'\t', ' '};
 				
 				StreamReader sr;
 				
