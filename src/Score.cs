@@ -53,7 +53,7 @@ namespace Zalbetia
 		/// </summary>
 		public void SetDataPoint(int rowIndex, int colIndex, double newValue)
 		{
-			this.SetDataObject(rowIndex, colIndex, System.Convert.ToDouble(newValue));
+			this.SetDataObject(rowIndex, colIndex, newValue);
 		}
 
 		/// <summary>
