@@ -36,7 +36,7 @@ namespace Zalbetia
 				tempSen.Add(d);
 			}
 
-			// With flag true the curve arrives with 1 - spec descending; reversing both lists
+			// With normal true the curve arrives with 1 - spec descending; reversing both lists
 			// keeps each point paired and draws it from left to right.
 			if((double)invSpec[0]>(double)invSpec[invSpec.Count-1])
 			{
