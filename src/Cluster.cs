@@ -205,19 +205,19 @@ namespace Zalbetia
 
                 //add an extra "column" name lines with 1's if they are in group 1 and
                 //1's and 2's if they are in group 2
-                int[] group = new int[NumCols];
+                int[] tmpColIndices = new int[NumCols];
                 int i, j;
-                // group[i] is the original column index written at output position i. It comes
-                // from colIndices, or from the file order when arrayMetric is 'n'.
+                // tmpColIndices[i] is the original column index written at output position i. It
+                // comes from colIndices, or from the file order when arrayMetric is 'n'.
                 for (i = 0; i < NumCols; i++)
                 {
                     if (arrayMetric != 'n')
                     {
-                        group[i] = colIndices[i];
+                        tmpColIndices[i] = colIndices[i];
                     }
                     else
                     {
-                        group[i] = i;
+                        tmpColIndices[i] = i;
                     }
                 }
 
@@ -238,12 +238,12 @@ namespace Zalbetia
                 int currGroup;
                 for (i = 0; i < NumCols; i++)
                 {
-                    currGroup = grouping.GetGroup(GetColumnName(group[i]));
+                    currGroup = grouping.GetGroup(GetColumnName(tmpColIndices[i]));
                     // Names are padded with '~' to maxLength. For example, if the longest name is
                     // "B123", then "A1" in group 1 is written as "1--A1~~". Columns outside groups
                     // 1 and 2 get no header cell. The header lines up with the data only because
                     // Hierarchical removes those columns first.
-                    paddedName = GetColumnName(group[i]).PadRight(maxLength,'~');
+                    paddedName = GetColumnName(tmpColIndices[i]).PadRight(maxLength,'~');
 
                     if (currGroup == 1)
                     {
@@ -277,7 +277,7 @@ namespace Zalbetia
                     {
                         // Built from the original column index, so it matches the leaf names that
                         // HierarchicalCluster writes to the .atr file.
-                        arrayID = "ARRY" + group[i].ToString() + "X";
+                        arrayID = "ARRY" + tmpColIndices[i].ToString() + "X";
                         sw.Write("\t" + arrayID);
                     }
                     sw.Write(Environment.NewLine);
@@ -295,11 +295,11 @@ namespace Zalbetia
                     sw.Write(GetRowId(tmpRowIndices[i]) + "\t");
                     sw.Write(GetRowName(tmpRowIndices[i]));
 
-                    double num;
+                    double value;
                     for (j = 0; j < NumCols; j++)
                     {
-                        num = GetDataPoint(tmpRowIndices[i], group[j]);
-                        if (Double.IsNaN(num))
+                        value = GetDataPoint(tmpRowIndices[i], tmpColIndices[j]);
+                        if (Double.IsNaN(value))
                         {
                             // Missing values are written as ".".
                             sw.Write("\t" + ".");
@@ -307,7 +307,7 @@ namespace Zalbetia
                         else
                         {
                             // Numbers are formatted with the current culture.
-                            sw.Write("\t" + num);
+                            sw.Write("\t" + value);
                         }
                     }
                     sw.Write(Environment.NewLine);

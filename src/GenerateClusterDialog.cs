@@ -533,7 +533,6 @@ namespace Zalbetia
 
 		private void selIndChng(object sender, System.EventArgs e)
 		{
-			int index = listBoxRuns.SelectedIndex;
 		}
 
 		private void buttonGenerate_Click(object sender, System.EventArgs e)
