@@ -945,7 +945,7 @@ public class DataSet : DataContainer, IDataSet {
 		int rankColIndex = 0;
 		try {
 			rankColIndex = rankedValues.GetColIndexFromName("rank");
-		} catch (Exception e) {
+		} catch (Exception) {
 			// Without a "rank" column this same instance is returned, not a copy, so callers that
 			// change the result change this data set.
 			return this;
