@@ -896,16 +896,16 @@ namespace Zalbetia
         /// </summary>
         private void buttonLog_Click(object sender, EventArgs e)
         {
-            int raise = 0;
+            int logBase = 0;
             if (sender == panelDataSet.buttonLog10)
             {
-                raise = 10;
+                logBase = 10;
             }
             if (sender == panelDataSet.buttonLog2)
             {
-                raise = 2;
+                logBase = 2;
             }
-            if (raise == 0)
+            if (logBase == 0)
             {
                 return;
             }// oops
@@ -922,7 +922,7 @@ namespace Zalbetia
             {
                 index = mainTree.SelectedNode.Text.Length;
             }
-            fd.FileName = "" + (mainTree.SelectedNode.Text.Substring(0, index)) + "_log" + raise;
+            fd.FileName = "" + (mainTree.SelectedNode.Text.Substring(0, index)) + "_log" + logBase;
             fd.DefaultExt = "txt";
             fd.Filter = "Tab-Delimited Values (*.txt)|*.txt|Comma Separated Values (*.csv)|*.csv";
             fd.Title = "Save Log-Transformed Data as...";
@@ -935,7 +935,7 @@ namespace Zalbetia
 
                 try
                 {
-                    d.Log(fd.FileName, raise);
+                    d.Log(fd.FileName, logBase);
                 }
                 catch (Exception ee)
                 {
@@ -1311,11 +1311,11 @@ namespace Zalbetia
                         // Gather all scores from all grouppings in story, then summarize them.
                         FileInfo fi = new FileInfo(scoreGenDsi.DataPath);
 
-                        string processing = fi.Name.Remove(fi.Name.Length - fi.Extension.Length, fi.Extension.Length);
-                        processing = fi.DirectoryName + "/" + processing + "_scoreSummary" + fi.Extension;
+                        string summaryPath = fi.Name.Remove(fi.Name.Length - fi.Extension.Length, fi.Extension.Length);
+                        summaryPath = fi.DirectoryName + "/" + summaryPath + "_scoreSummary" + fi.Extension;
 
-                        InformationSet c = Summary.ScoreSummary(allScores);
-                        c.Save(processing);
+                        InformationSet summary = Summary.ScoreSummary(allScores);
+                        summary.Save(summaryPath);
                     }
                 }
 
