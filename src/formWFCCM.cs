@@ -1922,10 +1922,10 @@ namespace Zalbetia
 
             if (gcd.ShowDialog() == DialogResult.OK)
             {
-                Form temp = new Form();
-                temp.Text = "Cluster";
-                ClusterPanel temp2 = new ClusterPanel();
-                temp.Controls.Add(temp2);
+                Form clusterForm = new Form();
+                clusterForm.Text = "Cluster";
+                ClusterPanel clusterPanel = new ClusterPanel();
+                clusterForm.Controls.Add(clusterPanel);
 
                 foreach ( string groupForCluster in gcd.GroupsSelected )
                 {
@@ -1971,10 +1971,10 @@ namespace Zalbetia
                 tempCS.ColumnNode = ClusterNode.Load(fileToWrite.Substring(0, splitLoc) + ".atr", tempCS);
                 tempCS.RowNode = ClusterNode.Load(fileToWrite.Substring(0, splitLoc) + ".gtr", tempCS);
                 
-                temp2.setData(tempCS, tempCS.RowNode, tempCS.ColumnNode); //clustering data		
-                temp2.ShowColors = true;
-                temp2.Refresh();
-                temp.Show();
+                clusterPanel.setData(tempCS, tempCS.RowNode, tempCS.ColumnNode); //clustering data		
+                clusterPanel.ShowColors = true;
+                clusterPanel.Refresh();
+                clusterForm.Show();
                 }
             }
         }
