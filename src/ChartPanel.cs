@@ -209,7 +209,7 @@ namespace Zalbetia
 				Font font = new Font("Tahoma",12);
 				// The title box is centred over the middle half of the plot width, inside the top
 				// offset band.
-				RectangleF r = new RectangleF(leftOffset*width + (0.25f * realWidth), (float)0.15f*(height * topOffset), (float)0.5f*realWidth, (float)0.55f*(height * topOffset));
+				RectangleF r = new RectangleF(leftOffset*width + (0.25f * realWidth), 0.15f*(height * topOffset), 0.5f*realWidth, 0.55f*(height * topOffset));
 				StringFormat format = new StringFormat();
 				format.Alignment = StringAlignment.Center;
 				g.DrawString(title,font,Brushes.Black,r,format);

@@ -362,12 +362,12 @@ namespace Zalbetia
 			// With width 500, horizOffset 0.1, minX 0 and maxX 10, x = 5 gives 5*400/10 + 50 =
 			// 250.
 			// When all points share one X or one Y, that range counts as 1 wide.
-			float transX = (float)(((x - minX)*(width - 2f*width*horizOffset)/
-				(maxX > minX ? maxX - minX : 1f)) + (width*horizOffset));
+			float transX = ((x - minX)*(width - 2f*width*horizOffset)/
+				(maxX > minX ? maxX - minX : 1f)) + (width*horizOffset);
 			// Y is flipped because screen y grows downward, so minY lands at height*(1-vertOffset)
 			// and maxY at height*vertOffset.
-			float transY = (float)(height - ((y - minY)*(height - 2f*height*vertOffset)/
-				(maxY > minY ? maxY - minY : 1f)) - height*vertOffset);
+			float transY = height - ((y - minY)*(height - 2f*height*vertOffset)/
+				(maxY > minY ? maxY - minY : 1f)) - height*vertOffset;
 			return new PointF(transX, transY);
 		}
 

@@ -175,16 +175,16 @@ namespace Zalbetia {
          // The closing point repeats the first so the triangle outline is closed.
          Pen pencolor = new Pen(brushColor);
 
-         g.DrawLine(pencolor, (float) (run*xunit + width*leftOffset), (float) ((height - bottomOffset*height)),
-            (float) (run*xunit + width*leftOffset), (float) (height*topOffset));
+         g.DrawLine(pencolor, run*xunit + width*leftOffset, height - bottomOffset*height,
+            run*xunit + width*leftOffset, height*topOffset);
          PointF[] triUp = new PointF[4];
 
-         triUp[0] = new PointF((float) (run*xunit + width*leftOffset), (float) (height*topOffset - 2));
+         triUp[0] = new PointF(run*xunit + width*leftOffset, height*topOffset - 2);
 
-         triUp[1] = new PointF((float) (run*xunit + width*leftOffset - 5), (float) (height*topOffset + 3));
+         triUp[1] = new PointF(run*xunit + width*leftOffset - 5, height*topOffset + 3);
 
-         triUp[2] = new PointF((float) (run*xunit + width*leftOffset + 5), (float) (height*topOffset + 3));
-         triUp[3] = new PointF((float) (run*xunit + width*leftOffset), (float) (height*topOffset - 2));
+         triUp[2] = new PointF(run*xunit + width*leftOffset + 5, height*topOffset + 3);
+         triUp[3] = new PointF(run*xunit + width*leftOffset, height*topOffset - 2);
          g.FillPolygon(brushColor, triUp);
 
          Font font = new Font("Arial",8);
@@ -204,11 +204,11 @@ namespace Zalbetia {
             }
 
             g.DrawString(run + ":" + (float.Parse(smpct.TrainPcts[run].ToString()) * 100) + "%" + msg2, 
-               font, brushColor, (int) (run*xunit + Width * leftOffset) - 6, (float) (Height*topOffset - 15));
+               font, brushColor, (int) (run*xunit + Width * leftOffset) - 6, Height*topOffset - 15);
          }
          else
          {
-           g.DrawString(run + "", font, brushColor, (int)(run * xunit + width * leftOffset) - 6, (float)(height * topOffset - 15));
+           g.DrawString(run + "", font, brushColor, (int)(run * xunit + width * leftOffset) - 6, height * topOffset - 15);
          }
       }
 
@@ -309,12 +309,12 @@ namespace Zalbetia {
          Font f = new Font("Arial", 8);
 
 			// Draw series descriptions
-			SizeF sz1 = dc.MeasureString(smpct.trainName, f, new SizeF(chart_width / (float) 3.0, 10000));
-			SizeF sz2 = dc.MeasureString(smpct.gp1TrainName, f, new SizeF(chart_width / (float) 4.0, 10000));
+			SizeF sz1 = dc.MeasureString(smpct.trainName, f, new SizeF(chart_width / 3f, 10000));
+			SizeF sz2 = dc.MeasureString(smpct.gp1TrainName, f, new SizeF(chart_width / 4f, 10000));
 			float shift = 6;
-			PointF c0Prompt = new PointF(width * leftOffset, (float) (height - 0.6f * height * bottomOffset));
-			PointF gp1CPrompt = new PointF(c0Prompt.X + sz1.Width+25 + shift, (float) (height - (0.6f * height * bottomOffset)));
-			PointF gp2CPrompt = new PointF(gp1CPrompt.X + sz2.Width+25 + shift, (float) (height - (0.6f * height * bottomOffset)));
+			PointF c0Prompt = new PointF(width * leftOffset, height - 0.6f * height * bottomOffset);
+			PointF gp1CPrompt = new PointF(c0Prompt.X + sz1.Width+25 + shift, height - (0.6f * height * bottomOffset));
+			PointF gp2CPrompt = new PointF(gp1CPrompt.X + sz2.Width+25 + shift, height - (0.6f * height * bottomOffset));
 			
 			dc.DrawLine(c0Pen, c0Prompt.X, c0Prompt.Y, 
 				c0Prompt.X + 20, c0Prompt.Y); 
@@ -348,13 +348,13 @@ namespace Zalbetia {
 
 			
 				// Draw series descriptions
-            SizeF szTr1 = dc.MeasureString(smpct.testName, f, new SizeF(chart_width / (float)3.0, 10000));
-            SizeF szTr2 = dc.MeasureString(smpct.gp1TestName, f, new SizeF(chart_width / (float)4.0, 10000));
+            SizeF szTr1 = dc.MeasureString(smpct.testName, f, new SizeF(chart_width / 3f, 10000));
+            SizeF szTr2 = dc.MeasureString(smpct.gp1TestName, f, new SizeF(chart_width / 4f, 10000));
 				// Testing legend sits lower in the bottom margin, at 0.3 of it, than the training
 				// legend, at 0.6.
-				PointF tr0Prompt = new PointF(width*leftOffset, (float) (height - 0.3f*height*bottomOffset));
-            PointF tr1Prompt = new PointF(tr0Prompt.X + szTr1.Width + 25 + shift, (float)(height - (0.3f * height * bottomOffset)));
-            PointF tr2Prompt = new PointF(tr1Prompt.X + szTr2.Width + 25 + shift, (float)(height - (0.3f * height * bottomOffset)));
+				PointF tr0Prompt = new PointF(width*leftOffset, height - 0.3f*height*bottomOffset);
+            PointF tr1Prompt = new PointF(tr0Prompt.X + szTr1.Width + 25 + shift, height - (0.3f * height * bottomOffset));
+            PointF tr2Prompt = new PointF(tr1Prompt.X + szTr2.Width + 25 + shift, height - (0.3f * height * bottomOffset));
 			
             dc.DrawLine(c0PenTest, tr0Prompt.X, tr0Prompt.Y, tr0Prompt.X + 20, tr0Prompt.Y);
             dc.DrawLine(c1PenTest, tr1Prompt.X, tr1Prompt.Y, tr1Prompt.X + 20, tr1Prompt.Y);
