@@ -95,7 +95,7 @@ namespace Zalbetia
 					double dPlus = 0.0;
 					for(int c = 0; c < dataset.NumCols; c++)
 					{
-						double profileVal = (double)dataset.GetDataPoint(r, c);
+						double profileVal = dataset.GetDataPoint(r, c);
 						if(!Double.IsNaN(profileVal))
 						{
 							// Samples whose value is exactly zero go to the A/C cells; any other

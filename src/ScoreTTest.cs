@@ -94,7 +94,7 @@ namespace Zalbetia
 					for (int col = 0; col < dataset.NumCols; col++)
 					{
 						// col is also the column number in the dataset
-						double profileVal = (double)dataset.GetDataPoint(row, col);
+						double profileVal = dataset.GetDataPoint(row, col);
 						if(!Double.IsNaN(profileVal))
 						{
 							int whichGroup = grouping.GetGroup(dataset.GetColumnName(col));

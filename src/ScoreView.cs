@@ -70,7 +70,7 @@ namespace Zalbetia
 					for(int i = 0; i < this.myScore.NumCols; i++)
 					{
 						// NaN values show as "." in the table.
-						string val = ((double)this.myScore.GetDataPoint(row, i)).ToString();
+						string val = this.myScore.GetDataPoint(row, i).ToString();
 						if(val.Equals("NaN"))
 						{
 							val = ".";

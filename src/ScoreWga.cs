@@ -79,7 +79,7 @@ namespace Zalbetia
 					for (int col=0; col < dataset.NumCols; col++)
 					{
 						int whichGroup = grouping.GetGroup(dataset.GetColumnName(col));
-						double profileVal = (double)dataset.GetDataPoint(row,col);
+						double profileVal = dataset.GetDataPoint(row,col);
 						if(!Double.IsNaN(profileVal))
 						{
 							if (whichGroup == 1)
@@ -104,8 +104,8 @@ namespace Zalbetia
 						continue;
 					}
 
-					grp1_avg = (double)grp1_sum / size1;
-					grp2_avg = (double)grp2_sum / size2;
+					grp1_avg = grp1_sum / size1;
+					grp2_avg = grp2_sum / size2;
 
 					for(int i = 0; i < size1 - 1; i++)
 					{
@@ -131,8 +131,8 @@ namespace Zalbetia
 					tot_sum_var_grp2 = (double)(size2 * (size2-1) / 2);
 
 					// The weights used to proportionally weight group 1 and group 2 variances in calculating the WGA statistic
-					weight1 = (double)tot_sum_var_grp1 / (tot_sum_var_grp1 + tot_sum_var_grp2);
-					weight2 = (double)tot_sum_var_grp2 / (tot_sum_var_grp1 + tot_sum_var_grp2);
+					weight1 = tot_sum_var_grp1 / (tot_sum_var_grp1 + tot_sum_var_grp2);
+					weight2 = tot_sum_var_grp2 / (tot_sum_var_grp1 + tot_sum_var_grp2);
 
 					// The absolute difference of the means for the two groups
 					double diff_of_avg = System.Math.Abs(grp1_avg - grp2_avg);

@@ -83,7 +83,7 @@ namespace Zalbetia
 					for ( int j=0; j < dataset.NumCols; j++)
 					{
 						// Values are ranked as they are, negative ones below positive ones.
-						double d = (double) dataset.GetDataPoint(i,j);
+						double d = dataset.GetDataPoint(i,j);
                         int g = grouping.GetGroup(dataset.GetColumnName(j));
 						if(!Double.IsNaN(d))
 						{
