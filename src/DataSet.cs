@@ -1005,7 +1005,7 @@ public class DataSet : DataContainer, IDataSet {
 						int rowIndex = GetRowIndexFromId(rowId);
 						int addedRowIndex = retSet.AddRow(rowId, GetRowName(rowIndex));
 						for (int j=0; j<NumCols; j++) {
-							retSet.SetDataPoint(addedRowIndex, j, (double) GetDataPoint(rowIndex, j));
+							retSet.SetDataPoint(addedRowIndex, j, GetDataPoint(rowIndex, j));
 						}
 					}
 				}
@@ -1014,7 +1014,7 @@ public class DataSet : DataContainer, IDataSet {
 						int rowIndex = GetRowIndexFromName(rowName);
 						int addedRowIndex = retSet.AddRow(GetRowId(rowIndex), rowName);
 						for (int j=0; j<NumCols; j++) {
-							retSet.SetDataPoint(addedRowIndex, j, (double) GetDataPoint(rowIndex, j));
+							retSet.SetDataPoint(addedRowIndex, j, GetDataPoint(rowIndex, j));
 						}
 					}
 				}

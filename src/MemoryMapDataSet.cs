@@ -962,7 +962,7 @@ namespace Zalbetia
 							// write using SetDataPoint to so we can track column names and don't just throw an index out of range
 							for (int i=0; i<NumCols; ++i)
 							{
-								result.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
+								result.SetDataPoint(index, i, GetDataPoint(rowIndex, i));
 							}
 						}
 					}//create rows by Id
@@ -975,7 +975,7 @@ namespace Zalbetia
 							// write using SetDataPoint to so we can track column names and don't just throw an index out of range
 							for (int i=0; i<NumCols; ++i)
 							{
-								result.SetDataPoint(index, i, (double)GetDataPoint(rowIndex, i));
+								result.SetDataPoint(index, i, GetDataPoint(rowIndex, i));
 							}
 						}
 					}//create rows by name
