@@ -402,9 +402,7 @@ namespace Zalbetia
 		// functions for copying
 		public DataContainer Copy()
 		{
-			DataContainer dub = new DataContainer(this);
-
-			return dub;
+			return new DataContainer(this);
 		}
 				
 		/// <summary>

@@ -232,8 +232,7 @@ namespace Zalbetia
 			InformationSet spotInfo, InformationSet spotPatientMappings)
 		{
 			// spotInfo is ignored, so the result depends only on patientInfo and the mapping.
-			InformationSet retVal = CompressInfoSets(patientInfo, spotPatientMappings);
-			return retVal;
+			return CompressInfoSets(patientInfo, spotPatientMappings);
 		}
 
 		/// <summary>
