@@ -157,7 +157,7 @@ namespace Zalbetia
                 // Setting ShowColors false while ShowLabels is true drops that column even though
                 // labels still show.
                 if (showColors)
-                    maxDepth = rootNode.GetDepth() + 1;
+                    maxDepth = rootNode.GetDepth() + DepthForLabels;
                 else
                     maxDepth = rootNode.GetDepth();
                 recalculateDimensions(Width, Height);
@@ -177,7 +177,7 @@ namespace Zalbetia
                 // Same rule as ShowColors: the last flag set decides whether the extra column
                 // exists.
                 if (showLabels)
-                    maxDepth = rootNode.GetDepth() + 1;
+                    maxDepth = rootNode.GetDepth() + DepthForLabels;
                 else
                     maxDepth = rootNode.GetDepth();
                 recalculateDimensions(Width, Height);
@@ -202,7 +202,7 @@ namespace Zalbetia
                 // unit of margin around the outer leaves.
                 yunit = height / (maxYvals + 1);
                 if (ShowColors || ShowLabels)
-                    xMax = (int)(width - 1 * xunit);
+                    xMax = (int)(width - DepthForLabels * xunit);
             }
             else
             {
@@ -211,7 +211,7 @@ namespace Zalbetia
                 xunit = width / (maxYvals + 1);
                 yunit = height / (maxDepth + 1);
                 if (ShowColors || ShowLabels)
-                    yMax = (int)(height - 1 * yunit);
+                    yMax = (int)(height - DepthForLabels * yunit);
 
             }
         }
