@@ -259,8 +259,8 @@ namespace Zalbetia
 
             foreach (lineStruct ls in lineStructs)
             {
-                int rowY = (int)((lineStructs.IndexOf(ls) + 1) * c);
-                int rowNumber = (lineStructs.IndexOf(ls) + 1);
+                int rowNumber = lineStructs.IndexOf(ls) + 1;
+                int rowY = (int)(rowNumber * c);
                                                
                 // x is the circle's left edge in pixels. d is the pixel length of one stdev, which
                 // is the circle's radius.
@@ -328,8 +328,8 @@ namespace Zalbetia
                 
                 if (drawOuterCircle)
                 {
-                    g.DrawEllipse(Pens.Black, realToAbs(ls.gp1Mean - ls.gp1Stdev), (lineStructs.IndexOf(ls) + 1) * c - (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)), 2 * (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)), 2 * (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)));
-                    g.DrawEllipse(Pens.Black, realToAbs(ls.gp2Mean - ls.gp2Stdev), (lineStructs.IndexOf(ls) + 1) * c - (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)), 2 * (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)), 2 * (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)));
+                    g.DrawEllipse(Pens.Black, realToAbs(ls.gp1Mean - ls.gp1Stdev), rowNumber * c - (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)), 2 * (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)), 2 * (realToAbs(ls.gp1Mean) - realToAbs(ls.gp1Mean - ls.gp1Stdev)));
+                    g.DrawEllipse(Pens.Black, realToAbs(ls.gp2Mean - ls.gp2Stdev), rowNumber * c - (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)), 2 * (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)), 2 * (realToAbs(ls.gp2Mean) - realToAbs(ls.gp2Mean - ls.gp2Stdev)));
                 }
 
                 // Points are drawn on the row's centre line and are 2*ptSize pixels across.
@@ -338,27 +338,27 @@ namespace Zalbetia
                     switch ((int)ls.pts[pt1])
                     {
                         case 1:
-                            blueBrush.TranslateTransform(realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize);
+                            blueBrush.TranslateTransform(realToAbs(pt1) - ptSize, rowNumber * c - ptSize);
                             blueBrush.ScaleTransform(2 * ptSize / blueBrush.Image.Width, 2 * ptSize / blueBrush.Image.Height);
-                            g.FillEllipse(blueBrush, realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize, 2 * ptSize, 2 * ptSize);
+                            g.FillEllipse(blueBrush, realToAbs(pt1) - ptSize, rowNumber * c - ptSize, 2 * ptSize, 2 * ptSize);
                             break;
 
                         case 2:
-                            redBrush.TranslateTransform(realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize);
+                            redBrush.TranslateTransform(realToAbs(pt1) - ptSize, rowNumber * c - ptSize);
                             redBrush.ScaleTransform(2 * ptSize / redBrush.Image.Width, 2 * ptSize / redBrush.Image.Height);
-                            g.FillEllipse(redBrush, realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize, 2 * ptSize, 2 * ptSize);
+                            g.FillEllipse(redBrush, realToAbs(pt1) - ptSize, rowNumber * c - ptSize, 2 * ptSize, 2 * ptSize);
                             break;
 
                         default:
-                            greenBrush.TranslateTransform(realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize);
+                            greenBrush.TranslateTransform(realToAbs(pt1) - ptSize, rowNumber * c - ptSize);
                             greenBrush.ScaleTransform(2 * ptSize / greenBrush.Image.Width, 2 * ptSize / greenBrush.Image.Height);
-                            g.FillEllipse(greenBrush, realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize, 2 * ptSize, 2 * ptSize);
+                            g.FillEllipse(greenBrush, realToAbs(pt1) - ptSize, rowNumber * c - ptSize, 2 * ptSize, 2 * ptSize);
                             break;
 
 
                     }
 
-                    if (drawOuterCircle) g.DrawEllipse(Pens.Black, realToAbs(pt1) - ptSize, (lineStructs.IndexOf(ls) + 1) * c - ptSize, 2 * ptSize, 2 * ptSize);
+                    if (drawOuterCircle) g.DrawEllipse(Pens.Black, realToAbs(pt1) - ptSize, rowNumber * c - ptSize, 2 * ptSize, 2 * ptSize);
 
                     blueBrush.ResetTransform();
                     redBrush.ResetTransform();
